@@ -139,7 +139,7 @@ public class CNYPage : UIRoot<CNYPage, CNYPage.Data>
     {
         base.Awake();
 
-        refreshFinder = VesselRefresh.Finder(transform);
+        refreshFinder = VesselRefresh.VesselRefresh.Finder(transform);
         refreshFinder.SetRefres(this);
 
         DefaultData = new Data(false);

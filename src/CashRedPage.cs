@@ -81,6 +81,7 @@ public class CashRedPage : UIRoot<CashRedPage, CashRedPage.Data>
 
     protected override void ShowUI(Data param)
     {
+        base.ShowUI(param);
         // When IsHide is set, the popup closes right after showing. OnUIShowBefor has already
         // filled the texts.
         if (ConfigInfo.IsHide)

@@ -288,7 +288,7 @@ public class HttpHandler
     /// <summary>
     /// 客户端数据上传同步
     /// </summary>
-    public static void Update(Dictionary<string, string> tmpDic, Action<JToken> callBack)
+    public static void Update(Dictionary<string, string> tmpDic, Action<JToken> callBack = null)
     {
         string url = "/game/update";
         

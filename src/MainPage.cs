@@ -132,7 +132,7 @@ public class MainPage : UIRoot<MainPage>
     }
     [BindChild("ParticleFlyGoldRoot")]
     public RectTransform DoubleJumpRed;
-    Tween RoateRedTween;
+    DG.Tweening.Tween RoateRedTween;
     public void SetDoubleRound(int round)
     {
         // A positive round count means double reward is active: the swinging tween is paused at a
@@ -311,6 +311,8 @@ public class MainPage : UIRoot<MainPage>
         AudioMgr.Inst.StopBGM();
         isRemovedWrong = false;
         GameMgr.Inst.PlayMusic();
+        RandomAvatarMgr.Inst.SetRandomAvatar();
+        RandomAvatarMgr.Inst.StartSelect(true);
 
     }
     private void SetRed()

@@ -186,8 +186,8 @@ public class RenderTex : MonoBehaviour
     /// <summary>
     /// While false no frames are pushed to listeners.
     /// </summary>
-    public static void SetRender(bool statu)
+    public static void SetRender(bool active)
     {
-        Stated = statu;
+        Stated = active;
     }
 }

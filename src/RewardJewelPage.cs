@@ -13,7 +13,7 @@ public class RewardJewelPage : UIRoot<RewardJewelPage, int>
 	protected override void Awake()
 	{
 		base.Awake();
-		this.finder = VesselRefresh.Finder(base.transform, "");
+		this.finder = VesselRefresh.VesselRefresh.Finder(base.transform, "");
 		this.finder.SetRefres(this);
 	}
 

@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
-public class VesselRefresh : MonoBehaviour {
+namespace VesselRefresh {
+public partial class VesselRefresh : MonoBehaviour {
     [SerializeField]
     private string key = "";
     public string Key { get { return key; } }
@@ -11,6 +12,7 @@ public class VesselRefresh : MonoBehaviour {
         return new VesselRefreshFinder(trans, name); 
     }
 
+}
     public sealed class VesselRefreshFinder {
         private Dictionary<string, GameObject> pairs;
         private Transform CurrNode;
@@ -149,9 +151,11 @@ public class VesselRefresh : MonoBehaviour {
         }
     }
 
+public partial class VesselRefresh {
     private void Reset() {
         // The editor calls this when the component is added or reset, so the key defaults to the
         // GameObject name.
         key = name;
     }
+}
 }

@@ -1,0 +1,7 @@
+namespace Pool
+{
+    public interface IRelease
+    {
+        void Release();
+    }
+}
