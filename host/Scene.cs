@@ -39,12 +39,13 @@ public static class Scene
         ["AudioView.ViewCount"] = 16,
         ["AudioView.BaseScale"] = 10,
         ["ImageText.MaxLength"] = 8,
+        ["TwoPos.PosOne"] = new Vector3(0, -30, 0),
         ["FrameAni.Loop"] = true,
         ["FrameAni.StartWay"] = Tween.TweenerStartWay.OnEnable,
         ["TweenScale.runer"] = Tween.TweenerType.Yoyo,
         ["TweenScale.StartWay"] = Tween.TweenerStartWay.OnEnable,
         ["TweenScale.EndScale"] = new Vector3(1.1f, 1.1f, 1f),
-        ["ScratchImageCtrl.NotRewardSprite"] = Enumerable.Range(20, 6).Select(i => (Sprite)Asset(typeof(Sprite), i.ToString())).ToArray(),
+        ["ScratchImageCtrl.NotRewardSprite"] = Enumerable.Range(20, 8).Select(i => (Sprite)Asset(typeof(Sprite), i.ToString())).ToArray(),
         ["MyFont.Fronts"] = "0123456789".Select(c => new MyFont.Item { Key = c, Tex = (Sprite)Asset(typeof(Sprite), c.ToString()) }).ToArray(),
     };
 
@@ -97,6 +98,7 @@ public static class Scene
         for (int i = 0; i < 3; i++) Ui("AnswerBtn" + (i + 1), answers.transform).AddComponent<AnswerItemTween>();
         answers.SetActive(false);
         View.Show(answers, () => ((MainPage)parts[typeof(MainPage)]).AnswerBtnActive);
+        View.Show(parts[typeof(BulletChatCtrl)].gameObject, () => ((MainPage)parts[typeof(MainPage)]).BulletChatActive);
         var level = Ui("LevelNumber", main).AddComponent<ImageText>();
         Set(level, "mFront", Ui("Font", Root.transform).AddComponent<MyFont>().gameObject);
         View.Text(level, () => ((MainPage)parts[typeof(MainPage)]).LevelText);
@@ -111,15 +113,19 @@ public static class Scene
         Set(parts[typeof(GameMgr)], "LoadPage", loadPage);
         Set(loadPage.AddComponent<LoadBGCtrl>(), "BG", loadPage.AddComponent<Image>());
         Ui("Loading", loadPage.transform).AddComponent<FrameAni>();
-        Ui("Finger", parts[typeof(GuidePage)].transform).AddComponent<TwoPos>();
+        Ui("Hand", Ui("Finger", parts[typeof(GuidePage)].transform).transform).AddComponent<TwoPos>();
         var getted = Ui("Getted", Panel(parts[typeof(RoulettePage)]));
         Set(parts[typeof(RoulettePage)], "Getted", getted);
         var close = Ui("CloseGetted", getted.transform);
         var doHide = close.AddComponent<DoShowAndHiden>();
         Set(doHide, "Hidens", new[] { getted });
         close.AddComponent<Button>().onClick.AddListener(doHide.Do);
-        Ui("DoubleImage", Panel(parts[typeof(NextLevelPage)])).AddComponent<ImageSetNative>();
-        Set(parts[typeof(NextLevelPage)], "DoubleImage", Panel(parts[typeof(NextLevelPage)]).Find("DoubleImage").GetComponent<RectTransform>());
+        var next = Panel(parts[typeof(NextLevelPage)]);
+        var doubleImage = Ui("DoubleImage", next);
+        doubleImage.AddComponent<Image>().sprite = (Sprite)Asset(typeof(Sprite), "DoubleImage");
+        doubleImage.AddComponent<ImageSetNative>();
+        Set(parts[typeof(NextLevelPage)], "DoubleImage", doubleImage.GetComponent<RectTransform>());
+        Ui("GoldPosEnd", next).transform.localPosition = new Vector3(-300, 600, 0);
     }
 
     /// <summary>Gives a component what the editor would have serialized into it, making each child it names.</summary>

@@ -14,11 +14,12 @@ public sealed class Session : IDisposable
     const BindingFlags Members = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
     readonly GameServer server;
 
-    /// <summary>Starts the server stand-in on 127.0.0.1:port, points the game at it and builds the scene.</summary>
+    /// <summary>Starts the server stand-in on 127.0.0.1:port (its store from dataDir/oss when there), points the game at it and builds the scene.</summary>
     public Session(string dataDir, int port = 9220)
     {
         string url = "http://127.0.0.1:" + port;
-        server = new GameServer();
+        string oss = System.IO.Path.Combine(dataDir, "oss");
+        server = new GameServer(System.IO.Directory.Exists(oss) ? oss : null);
         server.Start(url + "/");
         Application.persistentDataPath = dataDir;
         if (Configuration.Instance.ServerAddr != url)
@@ -68,6 +69,7 @@ public sealed class Session : IDisposable
         if (!match.Groups[3].Success) return Invoke(type, owner, match.Groups[2].Value, args);
         object rows = type.GetProperty(match.Groups[2].Value, Members).GetValue(owner);
         object row = rows.GetType().GetProperty("Items").GetValue(rows) is IEnumerable items ? items.Cast<object>().ElementAt(int.Parse(match.Groups[3].Value)) : null;
+        if (row.GetType().GetProperties().Any(p => p.Name.Contains("Interactab") && !(bool)p.GetValue(row))) return "error: not interactable";
         if (match.Groups[4].Success) return Invoke(row.GetType(), row, match.Groups[4].Value, args);
         rows.GetType().GetProperty("SelectedItem").SetValue(rows, row);
         return "";

@@ -327,10 +327,11 @@ public class CNYPage : UIRoot<CNYPage, CNYPage.Data>
 
             HttpHandler.RedWithdraw(ConfigInfo.CashConfigs[id].Id.ToString(), (token) =>
             {
+                UserInfo.DiamondCnt = token.Value<long>("diamondTotal");
                 TipsPage.Inst.ShowTip("提现成功，请在微信查看");
                 Common.Debugger.Log("红包提现");
-                SetUI();
                 UpdateUI();
+                SetUI();
             });
         }
         else

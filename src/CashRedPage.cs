@@ -82,12 +82,12 @@ public class CashRedPage : UIRoot<CashRedPage, CashRedPage.Data>
     protected override void ShowUI(Data param)
     {
         base.ShowUI(param);
-        // When IsHide is set, the popup closes right after showing. OnUIShowBefor has already
-        // filled the texts.
+        // When IsHide is set, the popup closes right after showing, with the guide it started.
+        // OnUIShowBefor has already filled the texts.
         if (ConfigInfo.IsHide)
         {
             //关闭该界面
-
+            GuidePage.Inst.AnswerGuide(false, HandPos.anchoredPosition);
             HidenUI();
             return;
         }

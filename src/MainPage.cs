@@ -469,7 +469,6 @@ public class MainPage : UIRoot<MainPage>
                 GameMgr.Inst.PauseMusic();
                 LevelSync(true);
                 AudioMgr.Inst.PlayBGM();
-                BottomCtrl.Inst.UpdateRedPoint();
             }
             else
             {
@@ -503,6 +502,7 @@ public class MainPage : UIRoot<MainPage>
                 var doubleRound = json.Value<int>("doubleRound");
                 Messenger<int>.Broadcast("MSG_SetDoubleRound", doubleRound);
                 GameMgr.Inst.PassLevel();
+                BottomCtrl.Inst.UpdateRedPoint();
                 if (ConfigInfo.IsHide)
                 {
                     GameMgr.Inst.PlayMusic();

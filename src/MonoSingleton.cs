@@ -24,6 +24,7 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoBehaviour
 
     protected virtual void Awake()
     {
+        if (inst == null) inst = this as T;
         Construct();
     }
 

@@ -227,8 +227,8 @@ public class RandomAvatarMgr : MonoSingleton<RandomAvatarMgr>
         // third from the end sits at -150-30 with scale 0.8 on the left.
         var listData = sortAvatarDic[btn][isleft];
         var space = isleft
-            ? 15
-            : -15;
+            ? -15
+            : 15;
         var basePos = isleft
             ? -150
             : 150;

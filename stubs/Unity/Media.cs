@@ -94,8 +94,8 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        // Seconds; blank placeholders (and downloaded clips, which are not decoded) are 0 long.
-        public float length { get; private set; }
+        // Seconds; downloaded clips are not decoded, so of unknown length: they play until paused or stopped.
+        public float length { get; internal set; }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
@@ -113,7 +113,7 @@ namespace UnityEngine
 
         static float Now => Time.realtimeSinceStartup;
 
-        // A clip stops by itself at its end unless it loops (a 0-long one within the frame); a paused source is not playing.
+        // A clip stops by itself at its end unless it loops; a paused source is not playing.
         public bool isPlaying => startedAt >= 0 && !paused && clip != null && (loop || Now - startedAt <= clip.length);
 
         public void Play()

@@ -15,7 +15,7 @@ namespace UnityEngine.Networking
         // A blank placeholder clip of unknown length: the audio is not decoded.
         public static AudioClip GetContent(UnityWebRequest www)
         {
-            return www.isDone && www.error == null ? new AudioClip() : null;
+            return www.isDone && www.error == null ? new AudioClip { length = float.PositiveInfinity } : null;
         }
     }
 

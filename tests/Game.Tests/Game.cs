@@ -35,7 +35,8 @@ public sealed class Game : IDisposable
     {
         var owner = context.Assemblies.Select(a => a.GetType(type)).First(t => t != null);
         const BindingFlags flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
-        return (object)owner.GetField(member, flags)?.GetValue(null) ?? owner.GetProperty(member, flags).GetValue(null);
+        var field = owner.GetField(member, flags);
+        return field != null ? field.GetValue(null) : owner.GetProperty(member, flags).GetValue(null);
     }
 
     public bool Quit => (bool)Get("UnityEngine.EngineLoop", "QuitRequested");
