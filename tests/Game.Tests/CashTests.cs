@@ -39,6 +39,7 @@ public class CashTests
         game.Run("tap CNYPage.ToCNY_Btn_Fun");
         Assert.Equal("金币数量未达到提现要求！", Tip(game));
         while ((long)game.Get("UserInfo", "DiamondCnt") < 3000) Pass(game);
+        game.Wait(2.1f);
         long left = (long)game.Get("UserInfo", "DiamondCnt") - 3000;
         game.Run("tap BottomCtrl.MyClick");
         game.Run("tap CNYPage.CNYVesselItemCollection[0].Click");
@@ -47,7 +48,7 @@ public class CashTests
         game.Run("tap CNYPage.ToCNY_Btn_Fun");
         Assert.True(game.Until(() => Tip(game) == "提现成功，请在微信查看"));
         Assert.Equal(left, game.Get("UserInfo", "DiamondCnt"));
-        Assert.Contains("CNYNumber: " + Utils.ToCNY(left), game.Show());
+        Assert.Contains("CNYNumber: " + (left / 100 / 100.0), game.Show());
         Assert.Contains("[0] ID=0 RedPackIndex=0 IndexImage=True FlagImage=0 FlagActive=True", game.Show());
         game.Run("tap CNYPage.ToCNYList_Btn_Fun");
         Assert.True(game.Until(() => game.Show().Contains("Number=0.30")));
