@@ -54,6 +54,7 @@ public class RewardTests
         Pass(game);
         long before = Diamonds(game);
         Assert.True(game.Until(() => game.Show().Contains("[CashRedPage]")));
+        Assert.Contains("PlayerLevel=2", game.Show());
         long total = Diamonds(game);
         Assert.Contains($"CashText={(total - before) / 10000f:F2} TotalText={total / 10000f:F2}", game.Show());
         game.Run("tap CashRedPage.Cash_Btn_Fun");
