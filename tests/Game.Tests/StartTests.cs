@@ -18,6 +18,9 @@ public class StartTests
             Assert.Contains("BloodNum=5", screen);
             Assert.Contains("MoneyCount=0元", screen);
             Assert.Contains("AnswerBtnCollection[2]", screen);
+            dynamic manager = game.Get("GameMgr", "Inst"), music = game.Get("RequestMusic", "Inst");
+            Assert.Matches(@"^100 ?%$", (string)manager.LoadText.text);
+            Assert.True(game.Until(() => music.IsLoadDone));
         }
         using (var again = new Game(data))
         {
