@@ -7,10 +7,9 @@ using UnityEngine;
 
 public static class Program
 {
-    public static int Main(string[] args)
+    public static void Main()
     {
-        int port = args.Length > 0 ? int.Parse(args[0]) : 9220;
-        var session = new Session(System.IO.Path.Combine(Environment.CurrentDirectory, "data"), port);
+        var session = new Session(System.IO.Path.GetFullPath("data"));
         var lines = new BlockingCollection<string>();
         new Thread(() =>
         {
@@ -35,6 +34,5 @@ public static class Program
             Thread.Sleep(15);
         }
         session.Dispose();
-        return 0;
     }
 }

@@ -61,7 +61,7 @@ public static class Scene
     /// <summary>Objects the scene keeps switched off until the game shows them.</summary>
     static readonly HashSet<string> Hidden = new HashSet<string>
     {
-        "AgreementPage.Bg", "FloatPage.child", "FloatPage.mask", "DoubleRewardCtrl.Child", "GuidePage.Finger", "CashMessionPage.Template",
+        "AgreementPage.Bg", "FloatPage.child", "FloatPage.mask", "DoubleRewardCtrl.Child", "GuidePage.Finger",
         "RandomAvatarMgr.RandomAvatarItem", "CNYPage.Guide", "CNYPage.Img_Mask", "CashRedPage.Guide",
     };
 
@@ -71,8 +71,9 @@ public static class Scene
     public static GameObject Root { get; private set; }
 
     /// <summary>Builds the scene switched off, fills every serialized field, then switches it on so Awake runs as in Unity.</summary>
-    public static GameObject Build()
+    public static void Build()
     {
+        Assets();
         Root = Ui("Canvas", null);
         Root.SetActive(false);
         var parts = new Dictionary<Type, Component>();
@@ -87,7 +88,6 @@ public static class Scene
             Fill(part);
         }
         Root.SetActive(true);
-        return Root;
     }
 
     /// <summary>The scene controls, each where the game shows it.</summary>
@@ -147,11 +147,7 @@ public static class Scene
                 else if (!IsEmpty(field.GetValue(part))) continue;
                 else if (bind != null) field.SetValue(part, Make(part.transform, bind.Path, field.FieldType, key));
                 else if (serialized) field.SetValue(part, Value(part, panel, field, key));
-                else if (finder && t == type && IsSceneType(field.FieldType))
-                {
-                    var made = Make(panel, field.Name, field.FieldType, key);
-                    Set(((made as Component)?.gameObject ?? (GameObject)made).AddComponent<VesselRefresh.VesselRefresh>(), "key", field.Name);
-                }
+                else if (finder && t == type && IsSceneType(field.FieldType)) Keyed(panel, field.Name, field.FieldType, key);
             }
         }
     }
@@ -191,11 +187,16 @@ public static class Scene
             .Select(f => f.FieldType).FirstOrDefault(t => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(VesselPool<>));
         foreach (var property in pool.GetGenericArguments()[0].GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
         {
-            if (!IsSceneType(property.PropertyType)) continue;
-            var made = Make(template.transform, property.Name, property.PropertyType, key);
-            Set(((made as Component)?.gameObject ?? (GameObject)made).AddComponent<VesselRefresh.VesselRefresh>(), "key", property.Name);
+            if (IsSceneType(property.PropertyType)) Keyed(template.transform, property.Name, property.PropertyType, key);
         }
         return template;
+    }
+
+    /// <summary>Makes the child at name with a VesselRefresh keyed by that name, for a finder to fill the field from.</summary>
+    static void Keyed(Transform parent, string name, Type type, string key)
+    {
+        var made = Make(parent, name, type, key);
+        Set(((made as Component)?.gameObject ?? (GameObject)made).AddComponent<VesselRefresh.VesselRefresh>(), "key", name);
     }
 
     /// <summary>Makes the child at path (one level per '/') and the component the field wants on it.</summary>
@@ -284,10 +285,10 @@ public static class Scene
     }
 
     /// <summary>Role prefabs and the default icon: the Configuration asset's object references.</summary>
-    public static void Assets(int roles)
+    static void Assets()
     {
         var config = Configuration.Instance;
-        var mens = Enumerable.Range(1, roles).Select(i =>
+        var mens = Enumerable.Range(1, 4).Select(i =>
         {
             var role = new GameObject("Role" + i);
             role.SetActive(false);

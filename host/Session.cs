@@ -22,12 +22,8 @@ public sealed class Session : IDisposable
         server = new GameServer(System.IO.Directory.Exists(oss) ? oss : null);
         server.Start(url + "/");
         Application.persistentDataPath = dataDir;
-        if (Configuration.Instance.ServerAddr != url)
-        {
-            typeof(Configuration).GetField("LocalServerAddr", Members).SetValue(Configuration.Instance, url);
-        }
+        typeof(Configuration).GetField("LocalServerAddr", Members).SetValue(Configuration.Instance, url);
         HttpHandler.OssServerUrl = url;
-        Scene.Assets(4);
         Scene.Build();
     }
 
@@ -68,7 +64,7 @@ public sealed class Session : IDisposable
         object owner = Part(type);
         if (!match.Groups[3].Success) return Invoke(type, owner, match.Groups[2].Value, args);
         object rows = type.GetProperty(match.Groups[2].Value, Members).GetValue(owner);
-        object row = rows.GetType().GetProperty("Items").GetValue(rows) is IEnumerable items ? items.Cast<object>().ElementAt(int.Parse(match.Groups[3].Value)) : null;
+        object row = ((IEnumerable)rows.GetType().GetProperty("Items").GetValue(rows)).Cast<object>().ElementAt(int.Parse(match.Groups[3].Value));
         if (row.GetType().GetProperties().Any(p => p.Name.Contains("Interactab") && !(bool)p.GetValue(row))) return "error: not interactable";
         if (match.Groups[4].Success) return Invoke(row.GetType(), row, match.Groups[4].Value, args);
         rows.GetType().GetProperty("SelectedItem").SetValue(rows, row);

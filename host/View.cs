@@ -7,10 +7,7 @@ public static class View
 {
     static readonly List<Action> Bindings = new List<Action>();
 
-    public static void Show(GameObject target, Func<bool> value) => Bindings.Add(() =>
-    {
-        if (target.activeSelf != value()) target.SetActive(value());
-    });
+    public static void Show(GameObject target, Func<bool> value) => Bindings.Add(() => target.SetActive(value()));
 
     public static void Text(ImageText target, Func<string> value) => Bindings.Add(() =>
     {

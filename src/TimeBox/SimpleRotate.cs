@@ -9,8 +9,7 @@ namespace TimeBox
     /// </summary>
     public class SimpleRotate : MonoBehaviour
     {
-        [SerializeField]
-        private float Speed = 300f;
+        private const float Speed = 300f;
 
         private float angle;
 

@@ -58,7 +58,6 @@ namespace UIBinding
 
         public void Clear()
         {
-            foreach (var item in items) item.Select = null;
             items.Clear();
             selected = null;
         }

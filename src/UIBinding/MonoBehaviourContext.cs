@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// Marks a field filled from the child at Path (a GameObject, the Transform or a component).
+/// Marks a field filled from the child at Path with its component of the field's type.
 /// Global, as MainPage names it without a using.
 /// </summary>
 [AttributeUsage(AttributeTargets.Field)]
@@ -44,7 +44,7 @@ namespace UIBinding
                 var bind = f.GetCustomAttribute<BindChildAttribute>();
                 Transform t = bind == null ? null : transform.Find(bind.Path);
                 if (t == null) continue;
-                f.SetValue(this, f.FieldType == typeof(GameObject) ? t.gameObject : f.FieldType.IsInstanceOfType(t) ? t : (object)t.GetComponent(f.FieldType));
+                f.SetValue(this, t.GetComponent(f.FieldType));
             }
         }
     }

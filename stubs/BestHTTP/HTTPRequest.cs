@@ -49,12 +49,12 @@ namespace BestHTTP
                     message.Content = new FormUrlEncodedContent(fields);
                 }
                 using var reply = await Client.SendAsync(message, cts.Token);
-                response = new HTTPResponse((int)reply.StatusCode, await reply.Content.ReadAsByteArrayAsync(cts.Token));
+                response = new HTTPResponse(await reply.Content.ReadAsByteArrayAsync(cts.Token));
             }
-            catch (Exception)
+            catch
             {
             }
-            EngineLoop.Post(() => callback?.Invoke(this, response));
+            EngineLoop.Post(() => callback(this, response));
         }
 
         /// <summary>Does not cancel a sent request: the game disposes right after Send.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for BestHTTP.HTTPResponse (BestHTTP plugin): the status and body of a finished request.
+// Stand-in for BestHTTP.HTTPResponse (BestHTTP plugin): the body of a finished request.
 using System.Text;
 using UnityEngine;
 
@@ -6,28 +6,13 @@ namespace BestHTTP
 {
     public class HTTPResponse
     {
-        internal HTTPResponse(int statusCode, byte[] data)
-        {
-            StatusCode = statusCode;
-            Data = data;
-        }
+        readonly byte[] data;
 
-        public int StatusCode { get; }
+        internal HTTPResponse(byte[] data) => this.data = data;
 
-        public byte[] Data { get; }
+        public string DataAsText => Encoding.UTF8.GetString(data);
 
-        public bool IsSuccess => StatusCode >= 200 && StatusCode < 300;
-
-        public string DataAsText => Encoding.UTF8.GetString(Data);
-
-        public Texture2D DataAsTexture2D
-        {
-            get
-            {
-                var texture = new Texture2D(0, 0);
-                texture.LoadImage(Data);
-                return texture;
-            }
-        }
+        // A blank placeholder: the image is not decoded.
+        public Texture2D DataAsTexture2D => new Texture2D(0, 0);
     }
 }

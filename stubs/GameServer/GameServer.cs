@@ -1,7 +1,6 @@
 // Stand-in for the game's server and its OSS file store: the game API (signed requests, players kept in memory by login code) and the encrypted config, song and avatar files.
 using System;
 using System.Collections.Generic;
-using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -23,10 +22,12 @@ public class GameServer
         public DateTime AddHpTime, LastLotteryDate, LastSign, LastLogin, Day;
         public readonly List<int> TaskIds = new List<int>(), DoubledTasks = new List<int>(), CashIds = new List<int>(), Figures = new List<int>(), Tiers = new List<int>();
         public readonly List<Record> History = new List<Record>();
-        public readonly List<string> Questions = new List<string>();
     }
 
-    record Record(string CreateTime, string DealWithTime, double Amount);
+    record Record(string CreateTime, double Amount)
+    {
+        public string DealWithTime => CreateTime;
+    }
 
     static readonly JsonSerializerOptions Json = new JsonSerializerOptions { PropertyNamingPolicy = JsonNamingPolicy.CamelCase, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
     static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
@@ -40,7 +41,7 @@ public class GameServer
     HttpListener listener;
     string prefix;
 
-    public GameServer(string dataDir = null)
+    public GameServer(string dataDir)
     {
         dir = dataDir ?? Path.Combine(AppContext.BaseDirectory, "oss");
         cfg = JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "config.json")));
@@ -48,28 +49,23 @@ public class GameServer
             .Select(m => m["id"] + (string)m[m["answer"].ToString()]).ToHashSet();
     }
 
-    public void Start(string prefix = "http://127.0.0.1:9220/")
+    public void Start(string prefix)
     {
         this.prefix = prefix;
         listener = new HttpListener();
         listener.Prefixes.Add(prefix);
         listener.Start();
-        var l = listener;
-        new Thread(() => Loop(l)) { IsBackground = true }.Start();
+        new Thread(Loop) { IsBackground = true }.Start();
     }
 
-    public void Stop()
-    {
-        listener?.Close();
-        listener = null;
-    }
+    public void Stop() => listener?.Close();
 
-    void Loop(HttpListener l)
+    void Loop()
     {
         while (true)
         {
             HttpListenerContext c;
-            try { c = l.GetContext(); }
+            try { c = listener.GetContext(); }
             catch { return; }
             try { Serve(c); }
             catch (Exception e) { Console.Error.WriteLine("GameServer: " + e); c.Response.Abort(); }
@@ -123,11 +119,9 @@ public class GameServer
 
     string Api(HttpListenerRequest q, string path)
     {
-        NameValueCollection f = HttpUtility.ParseQueryString(q.HttpMethod == "POST" ? new StreamReader(q.InputStream).ReadToEnd() : "");
+        var f = HttpUtility.ParseQueryString(new StreamReader(q.InputStream).ReadToEnd());
         string pid = q.Headers["playerID"] ?? "-1";
-        var keys = f.AllKeys.ToList();
-        keys.Sort();
-        string text = pid + "&" + string.Concat(keys.Select(k => f[k] + "&")) + q.Headers["timestamp"] + "&YOUR_HTTP_SIGN_KEY";
+        string text = pid + "&" + string.Concat(f.AllKeys.Order().Select(k => f[k] + "&")) + q.Headers["timestamp"] + "&YOUR_HTTP_SIGN_KEY";
         string sign = Convert.ToHexStringLower(HMACSHA256.HashData(Encoding.UTF8.GetBytes(Md5(pid)), Encoding.UTF8.GetBytes(text)));
         if (!string.Equals(sign, q.Headers["sign"], StringComparison.OrdinalIgnoreCase))
         {
@@ -138,13 +132,9 @@ public class GameServer
         if (path == "/login")
         {
             string code = f["code"];
-            if (string.IsNullOrEmpty(code))
-            {
-                return Fail("缺少登录码");
-            }
             if (!byCode.TryGetValue(code, out p))
             {
-                p = new Player { Id = 100001 + byCode.Count, Code = code, Hp = N(cfg["hp"], "init"), AddHpTime = now, Day = now.Date };
+                p = new Player { Id = 100001 + byCode.Count, Code = code, Hp = N(cfg["hp"], "init"), AddHpTime = now };
                 byCode[code] = byId[p.Id] = p;
             }
             Roll(p, now);
@@ -287,18 +277,10 @@ public class GameServer
                 p.DoubleRound = (int)cfg["double_round"];
                 return Ok(new { doubleRound = p.DoubleRound });
             case "/WXBind":
-                if (string.IsNullOrEmpty(f["code"]))
-                {
-                    return Fail("微信授权失败");
-                }
                 p.WxOpenid = "o" + Md5(f["code"]);
                 return Ok(new { wxOpenid = p.WxOpenid });
             case "/game/redWithdraw":
                 item = Find("cash", f["redId"]);
-                if (item == null)
-                {
-                    return Fail("提现档位不存在");
-                }
                 if (p.WxOpenid == null)
                 {
                     return Fail("请先绑定微信");
@@ -321,7 +303,7 @@ public class GameServer
                 p.RedNum++;
                 p.CashId = N(item, "id");
                 p.Tiers.Add(p.CashId);
-                p.History.Add(new Record(now.ToString("yyyy-MM-dd HH:mm:ss"), now.ToString("yyyy-MM-dd HH:mm:ss"), amount));
+                p.History.Add(new Record(now.ToString("s"), amount));
                 return Ok(new { diamondTotal = p.Diamond });
             case "/game/receiveCashTask":
                 item = Find("cash_task", f["cashId"]);
@@ -338,8 +320,8 @@ public class GameServer
                     return Fail("奖励已领取");
                 }
                 p.CashIds.Add(N(item, "id"));
-                p.History.Add(new Record(now.ToString("yyyy-MM-dd HH:mm:ss"), now.ToString("yyyy-MM-dd HH:mm:ss"), (double)item["reward"]));
-                return Ok(new { receivedCashIds = p.CashIds });
+                p.History.Add(new Record(now.ToString("s"), (double)item["reward"]));
+                return Ok(null);
             case "/game/getWinList":
                 var wins = byId.Values.SelectMany(x => x.History.Where(r => r.Amount >= 1).Select(r => new { randId = x.Code[..Math.Min(8, x.Code.Length)], amount = (int)r.Amount })).Reverse().Take(10).ToList();
                 var tiers = cfg["cash"].AsArray().Select(n => (double)n["cash_num"]).Where(a => a >= 1).ToList();
@@ -369,7 +351,7 @@ public class GameServer
                 }
                 else
                 {
-                    p.History.Add(new Record(now.ToString("yyyy-MM-dd HH:mm:ss"), now.ToString("yyyy-MM-dd HH:mm:ss"), num));
+                    p.History.Add(new Record(now.ToString("s"), num));
                 }
                 return Ok(new { lotteryId = N(item, "id"), num, count = p.LotteryCount });
             case "/game/redHistory":
@@ -379,7 +361,6 @@ public class GameServer
                 {
                     return Fail("反馈内容为空");
                 }
-                p.Questions.Add(f["context"]);
                 return Ok(null);
         }
         return Fail("未知接口", 404);

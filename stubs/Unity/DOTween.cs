@@ -14,23 +14,19 @@ namespace DG.Tweening.Plugins.Options
 
 namespace DG.Tweening.Core
 {
-    public delegate T DOGetter<out T>();
-
-    public delegate void DOSetter<in T>(T pNewValue);
-
     public class TweenerCore<T1, T2, TPlugOptions> : Tweener where TPlugOptions : struct
     {
-        readonly DOGetter<T1> getter;
-        readonly DOSetter<T1> setter;
+        readonly Func<T1> getter;
+        readonly Action<T1> setter;
         readonly Func<T1, T1, float, T1> lerp;
         T1 startValue, endValue;
 
-        internal TweenerCore(DOGetter<T1> getter, DOSetter<T1> setter, T1 endValue, float duration, Func<T1, T1, float, T1> lerp, UnityEngine.Object target)
-            : base(duration, target)
+        internal TweenerCore(Func<T1> getter, Action<T1> setter, T1 endValue, float duration, Func<T1, T1, float, T1> lerp)
         {
             this.getter = getter;
             this.setter = setter;
             this.endValue = endValue;
+            this.duration = duration;
             this.lerp = lerp;
         }
 
@@ -49,7 +45,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset = 0, Linear = 1, OutQuad = 6, InQuint = 14 }
+    public enum Ease { Unset, Linear, OutQuad, InQuint }
 
     public enum LoopType { Restart, Yoyo }
 
@@ -59,24 +55,16 @@ namespace DG.Tweening
         internal int loops = 1, completedLoops;
         internal LoopType loopType;
         internal Ease ease = Ease.OutQuad;
-        internal bool active = true, playing = true, autoKill = true, backwards, complete, started, independentUpdate;
+        internal bool active = true, playing = true, autoKill = true, backwards, complete, started;
         internal TweenCallback onComplete;
-        readonly UnityEngine.Object target;
-        readonly bool hasTarget;
 
-        internal Tween(float duration, UnityEngine.Object target)
-        {
-            this.duration = duration;
-            this.target = target;
-            hasTarget = target is not null;
-            DOTween.Add(this);
-        }
+        internal Tween() => DOTween.Add(this);
 
         internal abstract void Startup(bool from);
 
         internal abstract void Apply(float t);
 
-        // Shows the value for the current loop and position; a Yoyo loop with an odd index runs backwards.
+        // Shows the value for the current loop and position; a Yoyo loop with an odd index runs backwards. Unset eases as OutQuad.
         internal void Render()
         {
             float t = duration > 0 ? Mathf.Clamp01(position / duration) : 1;
@@ -86,17 +74,11 @@ namespace DG.Tweening
 
         internal void Update()
         {
-            if (hasTarget && target == null)
-            {
-                DoKill();
-                return;
-            }
             if (!playing) return;
             if (!started) Startup(false);
-            float dt = independentUpdate ? Time.unscaledDeltaTime : Time.deltaTime;
             if (backwards)
             {
-                position -= dt;
+                position -= Time.deltaTime;
                 while (position < 0 && completedLoops > 0)
                 {
                     completedLoops--;
@@ -110,7 +92,7 @@ namespace DG.Tweening
                 Render();
                 return;
             }
-            position += dt;
+            position += Time.deltaTime;
             while (position >= duration)
             {
                 if (duration <= 0 || loops >= 0 && completedLoops >= loops - 1)
@@ -136,10 +118,7 @@ namespace DG.Tweening
         }
     }
 
-    public abstract class Tweener : Tween
-    {
-        internal Tweener(float duration, UnityEngine.Object target) : base(duration, target) { }
-    }
+    public abstract class Tweener : Tween { }
 
     public static class DOTween
     {
@@ -157,24 +136,19 @@ namespace DG.Tweening
                 if (t.active) t.Update();
         }
 
-        public static TweenerCore<float, float, FloatOptions> To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
+        public static TweenerCore<float, float, FloatOptions> To(Func<float> getter, Action<float> setter, float endValue, float duration)
         {
-            return new TweenerCore<float, float, FloatOptions>(getter, setter, endValue, duration, Mathf.LerpUnclamped, null);
+            return new TweenerCore<float, float, FloatOptions>(getter, setter, endValue, duration, Mathf.LerpUnclamped);
         }
 
-        public static TweenerCore<Vector3, Vector3, VectorOptions> To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
+        public static TweenerCore<Vector3, Vector3, VectorOptions> To(Func<Vector3> getter, Action<Vector3> setter, Vector3 endValue, float duration)
         {
-            return To(getter, setter, endValue, duration, null);
+            return new TweenerCore<Vector3, Vector3, VectorOptions>(getter, setter, endValue, duration, Vector3.LerpUnclamped);
         }
 
-        internal static TweenerCore<Vector3, Vector3, VectorOptions> To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration, UnityEngine.Object target)
+        internal static TweenerCore<Vector2, Vector2, VectorOptions> To(Func<Vector2> getter, Action<Vector2> setter, Vector2 endValue, float duration)
         {
-            return new TweenerCore<Vector3, Vector3, VectorOptions>(getter, setter, endValue, duration, Vector3.LerpUnclamped, target);
-        }
-
-        internal static TweenerCore<Vector2, Vector2, VectorOptions> To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration, UnityEngine.Object target)
-        {
-            return new TweenerCore<Vector2, Vector2, VectorOptions>(getter, setter, endValue, duration, Vector2.LerpUnclamped, target);
+            return new TweenerCore<Vector2, Vector2, VectorOptions>(getter, setter, endValue, duration, Vector2.LerpUnclamped);
         }
     }
 
@@ -199,12 +173,8 @@ namespace DG.Tweening
             return t;
         }
 
-        // Uses unscaled time when isIndependentUpdate is true.
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
-        {
-            t.independentUpdate = isIndependentUpdate;
-            return t;
-        }
+        // The game never asks for unscaled time (and time is never scaled here), so there is nothing to set.
+        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween => t;
 
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
         {
@@ -274,7 +244,7 @@ namespace DG.Tweening
     {
         public static TweenerCore<Vector3, Vector3, VectorOptions> DOScale(this Transform target, Vector3 endValue, float duration)
         {
-            return DOTween.To(() => target.localScale, v => target.localScale = v, endValue, duration, target);
+            return DOTween.To(() => target.localScale, v => target.localScale = v, endValue, duration);
         }
 
         // Turns each axis the short way round, as DOTween's RotateMode.Fast.
@@ -285,18 +255,18 @@ namespace DG.Tweening
             {
                 var e = target.localEulerAngles;
                 return new Vector3(Near(e.x, endValue.x), Near(e.y, endValue.y), Near(e.z, endValue.z));
-            }, v => target.localEulerAngles = v, endValue, duration, target);
+            }, v => target.localEulerAngles = v, endValue, duration);
         }
 
         public static TweenerCore<Vector2, Vector2, VectorOptions> DOAnchorPos(this RectTransform target, Vector2 endValue, float duration)
         {
-            return DOTween.To(() => target.anchoredPosition, v => target.anchoredPosition = v, endValue, duration, target);
+            return DOTween.To(() => target.anchoredPosition, v => target.anchoredPosition = v, endValue, duration);
         }
 
         // Moves x only; y stays whatever it is meanwhile.
         public static TweenerCore<Vector2, Vector2, VectorOptions> DOAnchorPosX(this RectTransform target, float endValue, float duration)
         {
-            return DOTween.To(() => target.anchoredPosition, v => target.anchoredPosition = new Vector2(v.x, target.anchoredPosition.y), new Vector2(endValue, 0), duration, target);
+            return DOTween.To(() => target.anchoredPosition, v => target.anchoredPosition = new Vector2(v.x, target.anchoredPosition.y), new Vector2(endValue, 0), duration);
         }
     }
 }

@@ -7,18 +7,11 @@ namespace UnityEngine
 {
     public static class EngineLoop
     {
-        internal sealed class Invocation
-        {
-            internal MonoBehaviour owner;
-            internal string name;
-            internal float due;
-        }
-
         static readonly ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
-        static readonly List<(Object obj, float due)> destroys = new List<(Object, float)>();
+        internal static readonly List<GameObject> Destroys = new List<GameObject>();
         internal static readonly List<Behaviour> Live = new List<Behaviour>(), PendingStart = new List<Behaviour>();
         internal static readonly List<Coroutine> Coroutines = new List<Coroutine>();
-        internal static readonly List<Invocation> Invokes = new List<Invocation>();
+        internal static readonly List<(MonoBehaviour owner, string name, float due)> Invokes = new List<(MonoBehaviour, string, float)>();
 
         public static event Action OnFrame;
         public static bool QuitRequested { get; internal set; }
@@ -27,9 +20,7 @@ namespace UnityEngine
         // Thread-safe: the action runs on the main thread at the start of the next Tick.
         public static void Post(Action action) => posted.Enqueue(action);
 
-        internal static void DestroyLater(Object obj, float delay) => destroys.Add((obj, Time.time + delay));
-
-        // One frame: posted actions, pending Start calls, Update, FixedUpdate, coroutines, Invoke timers, OnFrame, then due Destroys.
+        // One frame: posted actions, pending Start calls, Update, FixedUpdate, coroutines, Invoke timers, OnFrame, then the Destroys.
         public static void Tick(float deltaTime)
         {
             FrameCount++;
@@ -57,17 +48,13 @@ namespace UnityEngine
             Coroutines.RemoveAll(c => c.done);
 
             foreach (var i in Invokes.ToArray())
-            {
-                if (i.due > Time.time || !Invokes.Remove(i)) continue;
-                var m = Behaviour.Method(i.owner.GetType(), i.name);
-                if (m == null) Debug.LogError($"Trying to Invoke method: {i.owner.GetType().Name}.{i.name} couldn't be called.");
-                else i.owner.Call(m);
-            }
+                if (i.due <= Time.time && Invokes.Remove(i)) i.owner.Call(i.name);
 
             foreach (Action h in OnFrame?.GetInvocationList() ?? Array.Empty<Delegate>()) Run(h);
 
-            foreach (var d in destroys.ToArray())
-                if (d.due <= Time.time && destroys.Remove(d)) Object.DestroyNow(d.obj);
+            var destroys = Destroys.ToArray();
+            Destroys.Clear();
+            foreach (var g in destroys) if (g && !g.dying) g.DestroyTree();
         }
 
         static void Run(Action action)

@@ -19,19 +19,14 @@ namespace UnityEngine.Networking
         }
     }
 
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
-
     public class UnityWebRequest
     {
         static readonly HttpClient client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
 
-        public string url { get; set; }
-        // Seconds; 0 waits as long as it takes.
+        readonly string url;
+        // Seconds.
         public int timeout { get; set; }
-        public DownloadHandler downloadHandler { get; set; }
+        public DownloadHandler downloadHandler { get; }
         public string error { get; private set; }
         public bool isDone { get; private set; }
 
@@ -42,26 +37,24 @@ namespace UnityEngine.Networking
         }
 
         // Starts the GET on a worker thread; the result lands on the main thread at the start of a later frame.
-        public UnityWebRequestAsyncOperation SendWebRequest()
+        public AsyncOperation SendWebRequest()
         {
-            var op = new UnityWebRequestAsyncOperation { webRequest = this };
-            _ = Get(timeout, op);
+            var op = new AsyncOperation();
+            _ = Get(op);
             return op;
         }
 
-        async System.Threading.Tasks.Task Get(int timeoutSeconds, UnityWebRequestAsyncOperation op)
+        async System.Threading.Tasks.Task Get(AsyncOperation op)
         {
-            long code = 0;
             byte[] body = null;
             string failure = null;
-            using (var cts = timeoutSeconds > 0 ? new CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds)) : new CancellationTokenSource())
+            using (var cts = new CancellationTokenSource(TimeSpan.FromSeconds(timeout)))
             {
                 try
                 {
                     using var response = await client.GetAsync(url, cts.Token);
-                    code = (long)response.StatusCode;
                     body = await response.Content.ReadAsByteArrayAsync(cts.Token);
-                    if (!response.IsSuccessStatusCode) failure = $"HTTP/1.1 {code} {response.ReasonPhrase}";
+                    if (!response.IsSuccessStatusCode) failure = $"HTTP/1.1 {(int)response.StatusCode} {response.ReasonPhrase}";
                 }
                 catch (OperationCanceledException)
                 {
@@ -75,9 +68,9 @@ namespace UnityEngine.Networking
             EngineLoop.Post(() =>
             {
                 error = failure;
-                if (downloadHandler != null) downloadHandler.data = body;
+                downloadHandler.data = body;
                 isDone = true;
-                op.SetDone();
+                op.isDone = true;
             });
         }
     }

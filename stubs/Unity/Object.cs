@@ -13,12 +13,11 @@ namespace UnityEngine
     {
         static int nextId;
         readonly int instanceId = ++nextId;
-        internal bool destroyed, dying;
+        internal bool destroyed;
         string objName = "";
 
         public virtual string name { get => objName; set => objName = value; }
         public int GetInstanceID() => instanceId;
-        public override string ToString() => $"{name} ({GetType().FullName})";
         public override bool Equals(object other) => other is Object o ? this == o : other == null && !Alive(this);
         public override int GetHashCode() => instanceId;
 
@@ -27,44 +26,18 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => Alive(o);
 
-        // Destroy takes effect at the end of the frame (or after t seconds), as in Unity.
-        public static void Destroy(Object obj, float t = 0) { if (Alive(obj)) EngineLoop.DestroyLater(obj, t); }
+        // Destroy takes effect at the end of the frame, as in Unity.
+        public static void Destroy(GameObject obj) { if (obj) EngineLoop.Destroys.Add(obj); }
         public static void DontDestroyOnLoad(Object target) { } // no scene is ever unloaded here
 
-        internal static void DestroyNow(Object obj)
-        {
-            if (!Alive(obj) || obj.dying) return;
-            switch (obj)
-            {
-                case GameObject go: go.DestroyTree(); break;
-                case Transform t: Debug.LogError("Destroying the transform component is not permitted: " + t.name); break;
-                case Component c:
-                    c.dying = true;
-                    (c as Behaviour)?.UpdateState();
-                    c.Finish();
-                    c.gameObject.components.Remove(c);
-                    break;
-                default: obj.destroyed = true; break;
-            }
-        }
+        public static T FindObjectOfType<T>() where T : Object =>
+            SceneManager.Roots.ToArray().SelectMany(r => r.gameObject.GetComponentsInChildren<T>()).FirstOrDefault();
 
-        public static T FindObjectOfType<T>(bool includeInactive = false) where T : Object =>
-            SceneManager.Roots.ToArray().SelectMany(r => r.gameObject.GetComponentsInChildren<T>(includeInactive)).FirstOrDefault();
-
-        public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null, false);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
+        // Of a GameObject or of a Component's whole object.
+        public static T Instantiate<T>(T original, Transform parent = null) where T : Object
         {
             var map = new Dictionary<Object, Object>();
-            var src = original as GameObject ?? (original as Component)?.gameObject;
-            if (src == null)
-            {
-                var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                CopyFields(original, copy, map);
-                copy.name = original.name + "(Clone)";
-                return (T)copy;
-            }
+            var src = original as GameObject ?? (original as Component).gameObject;
             var clone = src.CloneTree(map);
             foreach (var pair in map)
                 if (pair.Key is Component c && !(c is Transform)) CopyFields(c, pair.Value, map);
@@ -72,7 +45,7 @@ namespace UnityEngine
             Transform st = src.transform, ct = clone.transform;
             ct.Unlink();
             ct.Link(parent);
-            if (parent == null || worldPositionStays) { ct.position = st.position; ct.rotation = st.rotation; }
+            if (parent == null) { ct.position = st.position; ct.rotation = st.rotation; }
             clone.UpdateState();
             return (T)map[original];
         }
@@ -97,10 +70,6 @@ namespace UnityEngine
                     var na = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
                     for (int i = 0; i < a.Length; i++) na.SetValue(Remap(a.GetValue(i), map), i);
                     return na;
-                case IList l when v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>):
-                    var nl = (IList)Activator.CreateInstance(v.GetType());
-                    foreach (var x in l) nl.Add(Remap(x, map));
-                    return nl;
             }
             var type = v.GetType();
             if (!type.IsClass || !type.IsDefined(typeof(SerializableAttribute), false) || type.Assembly == typeof(object).Assembly) return v;
@@ -113,19 +82,14 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
+        internal bool dying;
         bool active = true;
 
-        public GameObject() : this("New Game Object") { }
-        public GameObject(string name) : this(name, Type.EmptyTypes) { }
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
-            var t = components.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform();
-            t.go = this;
-            this.components.Add(t);
-            t.Link(null);
-            foreach (var c in components)
-                if (!typeof(Transform).IsAssignableFrom(c)) AddComponent(c);
+            components.Add(new Transform { go = this });
+            transform.Link(null);
         }
 
         public Transform transform => (Transform)components[0];
@@ -154,8 +118,6 @@ namespace UnityEngine
         {
             if (type == typeof(RectTransform) && !(transform is RectTransform)) ReplaceTransform();
             if (typeof(Transform).IsAssignableFrom(type)) return transform;
-            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             components.Add(c);
@@ -163,7 +125,7 @@ namespace UnityEngine
             return c;
         }
 
-        // An object that gets a RectTransform trades its Transform for it, keeping place and values.
+        // An object that gets a RectTransform (before it has children) trades its Transform for it, keeping place and values.
         void ReplaceTransform()
         {
             Transform old = transform, r = new RectTransform { go = this };
@@ -171,18 +133,16 @@ namespace UnityEngine
             r.parentT = old.parentT;
             var s = old.Siblings;
             s[s.IndexOf(old)] = r;
-            r.children.AddRange(old.children);
-            foreach (var child in r.children) child.parentT = r;
             components[0] = r;
             old.destroyed = true;
         }
 
-        public T GetComponent<T>() { foreach (var c in components) if (c is T t) return t; return default; }
+        public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
         public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => InChildren(includeInactive).OfType<T>().ToArray();
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => InChildren(includeInactive).Where(type.IsInstanceOfType).ToArray();
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive) => InChildren(includeInactive).Where(type.IsInstanceOfType).ToArray();
 
         // Components of this object and its descendants, depth first, skipping inactive objects unless asked.
         IEnumerable<Component> InChildren(bool includeInactive)
@@ -200,7 +160,8 @@ namespace UnityEngine
 
         internal GameObject CloneTree(Dictionary<Object, Object> map)
         {
-            var go = new GameObject(name, transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes) { active = active, layer = layer };
+            var go = new GameObject(name) { active = active, layer = layer };
+            if (transform is RectTransform) go.AddComponent<RectTransform>();
             map[this] = go;
             map[transform] = go.transform;
             go.transform.CopyFrom(transform);
@@ -227,7 +188,13 @@ namespace UnityEngine
             UpdateState();
             foreach (var g in all)
             {
-                foreach (var c in g.components) c.Finish();
+                // OnDestroy when it was awake, then it reads as null.
+                foreach (var c in g.components)
+                {
+                    if (c is Behaviour b && b.awoken) b.Call("OnDestroy");
+                    EngineLoop.Invokes.RemoveAll(i => i.owner == c);
+                    c.destroyed = true;
+                }
                 g.destroyed = true;
             }
             transform.Unlink();
@@ -239,21 +206,11 @@ namespace UnityEngine
         internal GameObject go;
         public GameObject gameObject => go;
         public Transform transform => go.transform;
-        public override string name { get => go?.name; set => go.name = value; }
+        public override string name { get => go.name; set => go.name = value; }
 
         public T GetComponent<T>() => go.GetComponent<T>();
         public Component GetComponent(Type type) => go.GetComponent(type);
         public T[] GetComponents<T>() => go.GetComponents<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => go.GetComponentsInChildren(type, includeInactive);
-
-        // Last steps of a destroyed component: OnDestroy when it was awake, then it reads as null.
-        internal void Finish()
-        {
-            if (this is Behaviour b && b.awoken) b.Call("OnDestroy");
-            EngineLoop.Invokes.RemoveAll(i => i.owner == this);
-            destroyed = true;
-        }
     }
 
     public class Transform : Component
@@ -272,7 +229,6 @@ namespace UnityEngine
             get => parentT == null ? localRotation : parentT.rotation * localRotation;
             set => localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 
         public Vector3 position
         {
@@ -282,7 +238,7 @@ namespace UnityEngine
 
         static Vector3 Div(Vector3 a, Vector3 b) => new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
 
-        public Transform parent { get => parentT; set => SetParent(value); }
+        public Transform parent => parentT;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
@@ -295,9 +251,7 @@ namespace UnityEngine
             return t;
         }
 
-        public void SetParent(Transform p) => SetParent(p, true);
-
-        public void SetParent(Transform p, bool worldPositionStays)
+        public void SetParent(Transform p, bool worldPositionStays = true)
         {
             if (p == parentT) return;
             Vector3 pos = position, scale = lossyScale;
@@ -323,7 +277,7 @@ namespace UnityEngine
         {
             var s = Siblings;
             s.Remove(this);
-            s.Insert(Mathf.Clamp(index, 0, s.Count), this);
+            s.Insert(Math.Clamp(index, 0, s.Count), this);
         }
 
         public void SetAsFirstSibling() => SetSiblingIndex(0);
@@ -387,15 +341,15 @@ namespace UnityEngine
 
         internal void UpdateState()
         {
-            if (destroyed || go == null) return;
-            if (!awoken && go.activeInHierarchy && !dying)
+            if (destroyed) return;
+            if (!awoken && go.activeInHierarchy)
             {
                 awoken = true;
                 Call("Awake");
             }
             bool live = go.activeInHierarchy;
-            if (!live) (this as MonoBehaviour)?.StopAllCoroutines();
-            bool want = enabledSelf && live && !dying && awoken;
+            if (!live) foreach (var c in EngineLoop.Coroutines) if (c.owner == this) c.done = true;
+            bool want = enabledSelf && live && awoken;
             if (want == on) return;
             on = want;
             if (!on) { Call("OnDisable"); return; }
@@ -415,37 +369,22 @@ namespace UnityEngine
             return methods[(type, name)] = m;
         }
 
-        internal void Call(string name) => Call(Method(GetType(), name));
-
-        internal void Call(MethodInfo m)
+        internal void Call(string name)
         {
-            if (m == null) return;
-            try
-            {
-                if (m.Invoke(this, null) is IEnumerator routine && this is MonoBehaviour mb) mb.StartCoroutine(routine);
-            }
+            try { Method(GetType(), name)?.Invoke(this, null); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
         }
     }
 
     public class MonoBehaviour : Behaviour
     {
-        public Coroutine StartCoroutine(IEnumerator routine)
+        public void StartCoroutine(IEnumerator routine)
         {
-            if (go.activeInHierarchy && !dying) return Coroutine.Start(this, routine);
-            Debug.LogError($"Coroutine couldn't be started because the the game object '{name}' is inactive!");
-            return null;
+            if (go.activeInHierarchy) new Coroutine(this, routine);
+            else Debug.LogError($"Coroutine couldn't be started because the the game object '{name}' is inactive!");
         }
 
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopAllCoroutines() { foreach (var c in EngineLoop.Coroutines) if (c.owner == this) c.done = true; }
-
-        public void Invoke(string methodName, float time) =>
-            EngineLoop.Invokes.Add(new EngineLoop.Invocation { owner = this, name = methodName, due = Time.time + time });
-
-        public void CancelInvoke() => EngineLoop.Invokes.RemoveAll(i => i.owner == this);
-        public void CancelInvoke(string methodName) => EngineLoop.Invokes.RemoveAll(i => i.owner == this && i.name == methodName);
-        public bool IsInvoking(string methodName) => EngineLoop.Invokes.Exists(i => i.owner == this && i.name == methodName);
+        public void Invoke(string methodName, float time) => EngineLoop.Invokes.Add((this, methodName, Time.time + time));
     }
 
     public class ScriptableObject : Object { }

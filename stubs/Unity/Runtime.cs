@@ -2,62 +2,45 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using System.Text.Json;
 
 namespace UnityEngine
 {
-    // The frame loop is the clock: every value advances by Tick's deltaTime.
+    // The frame loop is the clock: time advances by Tick's deltaTime.
     public static class Time
     {
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float realtimeSinceStartup { get; private set; }
-        public static float timeScale { get; set; } = 1;
 
-        internal static void Advance(float dt)
-        {
-            unscaledDeltaTime = dt;
-            deltaTime = dt * timeScale;
-            time += deltaTime;
-            realtimeSinceStartup += dt;
-        }
+        internal static void Advance(float dt) => time += deltaTime = dt;
     }
 
-    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum RuntimePlatform { IPhonePlayer, Android, LinuxPlayer }
 
     public static class Application
     {
-        static string dataPath = Path.Combine(Environment.CurrentDirectory, "data");
+        static string dataPath;
 
         public static string version { get; set; } = "1.0.0";
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static void Quit() => EngineLoop.QuitRequested = true;
         public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
 
-        public static string persistentDataPath
-        {
-            get { Directory.CreateDirectory(dataPath); return dataPath; }
-            set => dataPath = value;
-        }
+        // The host sets it before anything is kept.
+        public static string persistentDataPath { get => dataPath; set => Directory.CreateDirectory(dataPath = value); }
     }
 
-    public interface ILogger
+    public sealed class Logger
     {
-        bool logEnabled { get; set; }
+        public bool logEnabled { get; set; } = true;
     }
 
     public static class Debug
     {
-        sealed class Logger : ILogger { public bool logEnabled { get; set; } = true; }
-
-        public static ILogger unityLogger { get; } = new Logger();
+        public static Logger unityLogger { get; } = new Logger();
 
         public static void Log(object message) => Write("", message);
-        public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
-        public static void LogWarning(object message) => Write("Warning: ", message);
         public static void LogError(object message) => Write("Error: ", message);
 
         public static void LogException(Exception exception)
@@ -72,11 +55,10 @@ namespace UnityEngine
         }
     }
 
-    // Values kept in <persistentDataPath>/PlayerPrefs.json, written on each change; read again when persistentDataPath changes.
+    // Values kept in <persistentDataPath>/PlayerPrefs.json, read at the first use and written on each change.
     public static class PlayerPrefs
     {
         static Dictionary<string, object> values;
-        static string loadedFrom;
 
         static string File => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
 
@@ -84,28 +66,25 @@ namespace UnityEngine
         {
             get
             {
-                if (values != null && loadedFrom == File) return values;
-                loadedFrom = File;
+                if (values != null) return values;
                 values = new Dictionary<string, object>();
-                if (System.IO.File.Exists(loadedFrom))
-                    foreach (var p in JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(System.IO.File.ReadAllText(loadedFrom)))
-                        values[p.Key] = p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString()
-                            : p.Value.TryGetInt32(out var i) ? i : (object)p.Value.GetSingle();
+                if (System.IO.File.Exists(File))
+                    foreach (var p in JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(System.IO.File.ReadAllText(File)))
+                        values[p.Key] = p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString() : p.Value.GetInt32();
                 return values;
             }
         }
 
-        static void Set(string key, object value) { Values[key] = value; Save(); }
+        static void Set(string key, object value)
+        {
+            Values[key] = value;
+            System.IO.File.WriteAllText(File, JsonSerializer.Serialize(Values));
+        }
 
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
-        public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => Values.TryGetValue(key, out var v) ? v is float f ? f : v is int i ? i : defaultValue : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-        public static void Save() => System.IO.File.WriteAllText(File, JsonSerializer.Serialize(Values));
+        public static int GetInt(string key, int defaultValue) => Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
+        public static string GetString(string key, string defaultValue) => Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
     }
 
     public static class SystemInfo
@@ -124,25 +103,15 @@ namespace UnityEngine
 
     public static class Resources
     {
-        static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
-
-        // Fills the serialized fields (public or [SerializeField], base classes too) from Resources/<path>.json; object references stay null.
+        // Fills the fields named in Resources/<path>.json; object references stay null.
         public static T Load<T>(string path) where T : Object
         {
-            var file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
-            if (!File.Exists(file)) return null;
             var obj = (T)Activator.CreateInstance(typeof(T), true);
-            obj.name = Path.GetFileName(path);
-            const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-            var fields = new List<FieldInfo>();
-            for (var t = typeof(T); t != null; t = t.BaseType)
-                fields.AddRange(t.GetFields(all).Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute))));
-            using var doc = JsonDocument.Parse(File.ReadAllText(file));
+            using var doc = JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json")));
             foreach (var p in doc.RootElement.EnumerateObject())
             {
-                var f = fields.Find(x => x.Name == p.Name);
-                var type = f?.FieldType.IsArray == true ? f.FieldType.GetElementType() : f?.FieldType;
-                if (f != null && !typeof(Object).IsAssignableFrom(type)) f.SetValue(obj, p.Value.Deserialize(f.FieldType, options));
+                var f = typeof(T).GetField(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                f.SetValue(obj, p.Value.Deserialize(f.FieldType));
             }
             return obj;
         }

@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.UI (Unity engine): UI components as blank placeholders that keep their state.
-using System;
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -8,13 +7,9 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         public bool raycastTarget = true;
-
-        public RectTransform rectTransform => transform as RectTransform;
     }
 
-    public abstract class MaskableGraphic : Graphic { }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public Sprite sprite;
         public float fillAmount = 1;
@@ -22,17 +17,16 @@ namespace UnityEngine.UI
         // Sizes the rect to the sprite's pixel size.
         public void SetNativeSize()
         {
-            var rt = rectTransform;
-            if (sprite != null && rt != null) rt.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
+            if (sprite != null && transform is RectTransform rt) rt.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
         }
     }
 
-    public class RawImage : MaskableGraphic
+    public class RawImage : Graphic
     {
         public Texture texture;
     }
 
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         public string text = "";
     }
@@ -42,20 +36,13 @@ namespace UnityEngine.UI
         public bool showMaskGraphic = true;
     }
 
-    public class Selectable : MonoBehaviour
+    public class Button : MonoBehaviour
     {
         public bool interactable = true;
+        public UnityEvent onClick = new UnityEvent();
     }
 
-    public class Button : Selectable
-    {
-        [Serializable]
-        public class ButtonClickedEvent : UnityEvent { }
-
-        public ButtonClickedEvent onClick = new ButtonClickedEvent();
-    }
-
-    public class InputField : Selectable
+    public class InputField : MonoBehaviour
     {
         public string text = "";
     }

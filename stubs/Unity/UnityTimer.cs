@@ -12,31 +12,25 @@ namespace UnityTimer
         static Timer() => EngineLoop.OnFrame += UpdateAll;
 
         readonly float duration;
-        readonly bool isLooped, usesRealTime, hasOwner;
+        readonly bool isLooped;
         readonly Action onComplete;
         readonly Action<float> onUpdate;
-        readonly MonoBehaviour owner;
-        float startTime;
+        float startTime = Time.time;
         bool isDone;
 
-        Timer(float duration, Action onComplete, Action<float> onUpdate, bool isLooped, bool usesRealTime, MonoBehaviour owner)
+        Timer(float duration, Action onComplete, Action<float> onUpdate, bool isLooped)
         {
             this.duration = duration;
             this.onComplete = onComplete;
             this.onUpdate = onUpdate;
             this.isLooped = isLooped;
-            this.usesRealTime = usesRealTime;
-            this.owner = owner;
-            hasOwner = owner is not null;
-            startTime = Now;
         }
 
-        float Now => usesRealTime ? Time.realtimeSinceStartup : Time.time;
-
         // onUpdate gets the seconds elapsed; a looped timer starts over after each onComplete.
+        // Time is never scaled here, so useRealTime changes nothing; the game gives no owner.
         public static Timer Register(float duration, Action onComplete, Action<float> onUpdate = null, bool isLooped = false, bool useRealTime = false, MonoBehaviour autoDestroyOwner = null)
         {
-            var timer = new Timer(duration, onComplete, onUpdate, isLooped, useRealTime, autoDestroyOwner);
+            var timer = new Timer(duration, onComplete, onUpdate, isLooped);
             timers.Add(timer);
             return timer;
         }
@@ -55,15 +49,10 @@ namespace UnityTimer
 
         void Update()
         {
-            if (hasOwner && owner == null)
-            {
-                Cancel();
-                return;
-            }
-            onUpdate?.Invoke(Now - startTime);
-            if (isDone || Now < startTime + duration) return;
+            onUpdate?.Invoke(Time.time - startTime);
+            if (isDone || Time.time < startTime + duration) return;
             onComplete?.Invoke();
-            if (isLooped) startTime = Now;
+            if (isLooped) startTime = Time.time;
             else Cancel();
         }
     }
