@@ -47,14 +47,14 @@ public sealed class Game : IDisposable
         for (float t = 0; t < seconds; t += 0.05f) Step();
     }
 
-    /// <summary>Runs the frame loop until the condition holds; false when 15 s of clock pass first.</summary>
+    /// <summary>Runs the frame loop in short frames until the condition holds; false when 15 s of clock pass first.</summary>
     public bool Until(Func<bool> condition)
     {
         var end = DateTime.Now.AddSeconds(15);
         while (!condition())
         {
             if (DateTime.Now > end) return false;
-            Step();
+            Step(0.01f);
         }
         return true;
     }
@@ -69,9 +69,9 @@ public sealed class Game : IDisposable
         return game;
     }
 
-    void Step()
+    void Step(float seconds = 0.05f)
     {
-        session.GetType().GetMethod("Step").Invoke(session, new object[] { 0.05f });
+        session.GetType().GetMethod("Step").Invoke(session, new object[] { seconds });
         Thread.Sleep(1);
     }
 

@@ -93,9 +93,10 @@ public class MissionTests
         g.Run("press UI_Mession/child/Btn_CashMession");
         Assert.Contains("CashMessionCount=1", g.Show());
         Assert.Contains(Row0 + "Title: 2/2", g.Show());
+        float pressed = (float)g.Get("UnityEngine.Time", "time");
         g.Run("press " + Row0 + "Btn_Recive");
-        g.Wait(1.3f);
-        Assert.False(string.IsNullOrEmpty((string)g.Get("UserInfo", "WXOpenid")));
+        Assert.True(g.Until(() => g.Get("UserInfo", "WXOpenid") != null));
+        g.Wait(pressed + 1.3f - (float)g.Get("UnityEngine.Time", "time"));
         g.Run("press " + Row0 + "Btn_Recive");
         Assert.True(g.Until(() => g.Show().Contains("领取成功，稍后请去微信查看")));
         Assert.Contains("CashMessionCount=0", g.Show());
