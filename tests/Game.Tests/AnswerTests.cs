@@ -15,7 +15,7 @@ public class AnswerTests
 
     static void Pass(Game game)
     {
-        game.Run($"tap MainPage.AnswerBtnCollection[{Answer(game) - 1}]");
+        game.AnswerRight();
         See(game, "NextLevelActive=True");
         game.Run("tap NextLevelPage.NextLevel_Btn_Fun");
         game.Wait(0.5f);
@@ -33,7 +33,7 @@ public class AnswerTests
         game.Wait(0.1f);
         Assert.Equal("请根据教程操作", Tip(game));
         game.Wait(2.2f);
-        game.Run($"tap MainPage.AnswerBtnCollection[{Answer(game) - 1}]");
+        game.AnswerRight();
         Assert.Equal("AudioClips1", Inst(game, "AudioMgr").AudioSource.clip.name);
         game.Run("tap MainPage.CNYMession_Fun");
         game.Wait(0.9f);
@@ -125,7 +125,7 @@ public class AnswerTests
             }
             Assert.InRange(shown, 3, 5);
             Assert.True(level > 1 || right >= (shown + 1) / 2);
-            game.Run($"tap MainPage.AnswerBtnCollection[{Answer(game) - 1}]");
+            game.AnswerRight();
             game.Wait(1.1f);
             foreach (dynamic item in decoys) Assert.False(item.gameObject.activeSelf);
             See(game, "NextLevelActive=True");

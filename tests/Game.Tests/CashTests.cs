@@ -17,7 +17,7 @@ public class CashTests
 
     static void Pass(Game game)
     {
-        game.Run($"tap MainPage.AnswerBtnCollection[{(int)game.Get("UserInfo", "NowLevelAnswer") - 1}]");
+        game.AnswerRight();
         Assert.True(game.Until(() => game.Show().Contains("[NextLevelPage]")));
         game.Wait(3.5f);
         game.Run("tap NextLevelPage.NextLevel_Btn_Fun");

@@ -30,10 +30,16 @@ public sealed class Game : IDisposable
 
     public string Show() => Run("show");
 
+    /// <summary>Taps the right answer of the level being played.</summary>
+    public string AnswerRight() => Run($"tap MainPage.AnswerBtnCollection[{(int)Get("UserInfo", "NowLevelAnswer") - 1}]");
+
+    /// <summary>A type of the game (or its engine, or the host), such as Type("UserInfo").</summary>
+    public Type Type(string name) => context.Assemblies.Select(a => a.GetType(name)).First(t => t != null);
+
     /// <summary>A static member of the game (or its engine), such as Get("UserInfo", "DiamondCnt").</summary>
     public object Get(string type, string member)
     {
-        var owner = context.Assemblies.Select(a => a.GetType(type)).First(t => t != null);
+        var owner = Type(type);
         const BindingFlags flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
         var field = owner.GetField(member, flags);
         return field != null ? field.GetValue(null) : owner.GetProperty(member, flags).GetValue(null);

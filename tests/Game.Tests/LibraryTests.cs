@@ -6,11 +6,9 @@ public class LibraryTests
 {
     const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
 
-    static Type T(Game game, string type) => ((object)game.Get("GameMgr", "Inst")).GetType().Assembly.GetType(type) ?? ((object)game.Get("Scene", "Root")).GetType().Assembly.GetType(type);
+    static dynamic Call(Game game, string type, string method, params object[] args) => game.Type(type).GetMethod(method, All).Invoke(null, args);
 
-    static dynamic Call(Game game, string type, string method, params object[] args) => T(game, type).GetMethod(method, All).Invoke(null, args);
-
-    static void Set(Game game, string type, string member, object value) => T(game, type).GetField(member, All).SetValue(null, value);
+    static void Set(Game game, string type, string member, object value) => game.Type(type).GetField(member, All).SetValue(null, value);
 
     [Fact]
     public void FileToolsSaveAppendAndReadWithOrWithoutSuffix()
@@ -32,7 +30,7 @@ public class LibraryTests
     public void ClassPoolReusesReturnedItems()
     {
         using var game = new Game();
-        dynamic pool = Activator.CreateInstance(T(game, "Pool.ClassPool`1").MakeGenericType(T(game, "UI_GoldRun+RunBuilder")));
+        dynamic pool = Activator.CreateInstance(game.Type("Pool.ClassPool`1").MakeGenericType(game.Type("UI_GoldRun+RunBuilder")));
         dynamic a = pool.GetAItem(null), b = pool.GetAItem(null);
         Assert.Null(pool[2]);
         pool.Retrive(a);
@@ -53,7 +51,7 @@ public class LibraryTests
         var json = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "oss", "config.json")));
         json["channel"] = JArray.Parse("[{channelId: 1, new_version: '1.0.10', isHide: true}, {channelId: 2, new_version: '0.1', isHide: true}]");
         ((JObject)json["hp"]).Remove("ad_restore_num");
-        T(game, "UnityEngine.Application").GetProperty("version").SetValue(null, "1.0.9");
+        game.Type("UnityEngine.Application").GetProperty("version").SetValue(null, "1.0.9");
         Call(game, "ConfigInfo", "SetStaticConfig", json.ToString());
         Assert.False((bool)game.Get("ConfigInfo", "IsHide"));
         json["channel"][0]["new_version"] = "1.0";
@@ -111,24 +109,24 @@ public class LibraryTests
     public void FinderMapsKeysAboveVesselNodesAndFillsAVessel()
     {
         using var game = new Game();
-        Type refresh = T(game, "VesselRefresh.VesselRefresh");
+        Type refresh = game.Type("VesselRefresh.VesselRefresh");
         dynamic Node(string name, dynamic parent, string key)
         {
-            dynamic go = Activator.CreateInstance(T(game, "UnityEngine.GameObject"), name);
+            dynamic go = Activator.CreateInstance(game.Type("UnityEngine.GameObject"), name);
             if (parent != null) go.transform.SetParent(parent.transform);
             if (key != null) refresh.GetField("key", All).SetValue(go.AddComponent(refresh), key);
             return go;
         }
         dynamic root = Node("root", null, null), tex = Node("tex", root, "Tex"), sub = Node("sub", root, "Sub"), inner = Node("inner", sub, "Inner");
-        tex.AddComponent(T(game, "UnityEngine.UI.Image"));
+        tex.AddComponent(game.Type("UnityEngine.UI.Image"));
         tex.SetActive(false);
-        sub.AddComponent(T(game, "VesselNode"));
+        sub.AddComponent(game.Type("VesselNode"));
         dynamic finder = Call(game, "VesselRefresh.VesselRefresh", "Finder", root.transform, "tree");
         Assert.Equal(new[] { "Tex" }, ((IEnumerable<string>)finder.Pairs.Keys).ToArray());
         Assert.False(tex.activeSelf);
-        dynamic vessel = Activator.CreateInstance(T(game, "ImageText+ItemVessel"));
+        dynamic vessel = Activator.CreateInstance(game.Type("ImageText+ItemVessel"));
         finder.SetRefres(vessel);
-        Assert.Same(tex.GetComponent(T(game, "UnityEngine.UI.Image")), vessel.Tex);
+        Assert.Same(tex.GetComponent(game.Type("UnityEngine.UI.Image")), vessel.Tex);
         Assert.Same(inner, Call(game, "VesselRefresh.VesselRefresh", "Finder", sub.transform, "sub").GetGameObject("Inner"));
     }
 }

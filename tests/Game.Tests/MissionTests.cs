@@ -8,7 +8,7 @@ public class MissionTests
         for (int i = 0; i < n; i++)
         {
             if (i > 0) g.Run("tap NextLevelPage.NextLevel_Btn_Fun");
-            g.Run($"tap MainPage.AnswerBtnCollection[{(int)g.Get("UserInfo", "NowLevelAnswer") - 1}]");
+            g.AnswerRight();
             Assert.True(g.Until(() => g.Show().Contains("NextLevelActive=True")));
         }
     }

@@ -5,7 +5,7 @@ public class RewardTests
 
     static void Pass(Game game)
     {
-        game.Run($"tap MainPage.AnswerBtnCollection[{(int)game.Get("UserInfo", "NowLevelAnswer") - 1}]");
+        game.AnswerRight();
         Assert.True(game.Until(() => game.Show().Contains("[NextLevelPage]")));
     }
 

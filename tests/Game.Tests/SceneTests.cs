@@ -7,9 +7,6 @@ public class SceneTests
 
     static dynamic Image(dynamic node, string type = "Image") => node.GetComponent(((object)node).GetType().Assembly.GetType("UnityEngine.UI." + type));
 
-    static Type T(Game game, string type) => ((object)game.Get("GameMgr", "Inst")).GetType().Assembly.GetType(type);
-
-    static void Answer(Game game) => game.Run($"tap MainPage.AnswerBtnCollection[{(int)game.Get("UserInfo", "NowLevelAnswer") - 1}]");
 
     [Fact]
     public void TabsSwitchPagesAndPauseTheSongForTheBackgroundMusic()
@@ -51,11 +48,11 @@ public class SceneTests
         dynamic music = game.Get("RequestMusic", "Inst");
         var cache = (System.Collections.ICollection)((object)music).GetType().GetField("audioClipDic", Private).GetValue(music);
         Assert.True(game.Until(() => cache.Count == 10));
-        T(game, "HttpHandler").GetField("OssServerUrl").SetValue(null, "http://127.0.0.1:1");
-        Answer(game);
+        game.Type("HttpHandler").GetField("OssServerUrl").SetValue(null, "http://127.0.0.1:1");
+        game.AnswerRight();
         Assert.True(game.Until(() => game.Show().Contains("text FloatPage/child/Content: 音乐加载失败，请检查网络")));
         Assert.True(music.IsLoadDone && (int)game.Get("UserInfo", "NowLevel") == 2);
-        T(game, "UserInfo").GetField("PlayerID").SetValue(null, 1L);
+        game.Type("UserInfo").GetField("PlayerID").SetValue(null, 1L);
         game.Run("tap BottomCtrl.MyClick");
         Assert.True(game.Until(() => game.Show().Contains("text TipsPage/ShowText: 请先登录")));
         game.Run("press FloatPage/child/Btn_Enter");
@@ -74,13 +71,13 @@ public class SceneTests
         Assert.DoesNotContain("恭喜ID", game.Show());
         for (int level = 2; level <= 6; level++)
         {
-            Answer(game);
+            game.AnswerRight();
             Assert.True(game.Until(() => game.Show().Contains("LevelText=" + level)));
             Assert.DoesNotContain("[NextLevelPage]", game.Show());
             game.Wait(0.1f);
             Assert.True(level > 2 || game.Show().Contains("TipsPage/ShowText: 回答正确，挑战下一关！"));
         }
-        dynamic root = game.Get("Scene", "Root"), red = root.transform.Find("CashRedPage").GetComponent(T(game, "CashRedPage"));
+        dynamic root = game.Get("Scene", "Root"), red = root.transform.Find("CashRedPage").GetComponent(game.Type("CashRedPage"));
         Assert.True(game.Until(() => red.CashText != null));
         Assert.DoesNotContain("[CashRedPage]", game.Show());
         Assert.False(root.transform.Find("GuidePage/Finger").gameObject.activeSelf);
@@ -121,7 +118,7 @@ public class SceneTests
         Assert.DoesNotContain("text TipsPage", game.Show());
         game.Run("tap GetDoubleRewardPage.GetClick");
         Assert.True(game.Until(() => game.Show().Contains("双倍已激活")));
-        Answer(game);
+        game.AnswerRight();
         Assert.True(game.Until(() => At("UI_GoldRun").childCount >= 6));
         Assert.Equal(4f, At("NextLevelPage/child/DoubleImage").sizeDelta.x);
         dynamic coin = At("UI_GoldRun").GetChild(5);
