@@ -195,6 +195,7 @@ public class CNYPage : UIRoot<CNYPage, CNYPage.Data>
             {
                 StartItem = item;
                 Last = item;
+                id = 0;
             }
 
             item.OnClick = ToCMYWay_Click;
@@ -313,8 +314,8 @@ public class CNYPage : UIRoot<CNYPage, CNYPage.Data>
         Img_Mask.SetActive(false);
         GuidePage.Inst.AnswerGuide(false);
 
-        // id is the last tier clicked (0 until a click). It indexes CashConfigs, so it must stay
-        // within the list.
+        // id is the selected tier (0 each time the page opens). It indexes CashConfigs, so it must
+        // stay within the list.
         if (UserInfo.DiamondCnt >= ConfigInfo.CashConfigs[id].CashNeed)
         {
             // Without a bound WeChat openid, login starts instead and the withdrawal must be

@@ -117,8 +117,7 @@ public class CashMessionPage : UIRoot<CashMessionPage>
             HttpHandler.ReceiveCashTask(id.ToString(), (JToken data) =>
             {
                 TipsPage.Inst.ShowTip("领取成功，稍后请去微信查看");
-                // Records lastClick, which equals id only while ShowAdId keeps clicks to one task.
-                UserInfo.ReceivedCashIds.Add(lastClick);
+                UserInfo.ReceivedCashIds.Add(id);
                 BottomCtrl.Inst.UpdateRedPoint();
                 SetUI();
             });

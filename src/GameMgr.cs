@@ -320,7 +320,7 @@ public class GameMgr : MonoSingleton<GameMgr>
         {
             results[0] = UserInfo.DiamondCnt.ToString();
         }
-        results[1] = ((int)(UserInfo.DiamondCnt / DiamondRatio * 100) / 100.0) + "元";
+        results[1] = (UserInfo.DiamondCnt * 100 / (long)DiamondRatio / 100.0) + "元";
         return results;
     }
     /// <summary>

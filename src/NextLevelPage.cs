@@ -153,7 +153,7 @@ public class NextLevelPage : UIRoot<NextLevelPage, NextLevelPage.Data>
 		{
 			Find();
 			// The feed ad is skipped on the level right after the first red-pocket interval.
-			if (BottomCtrl.NowPage == PageEnum.Main && UserInfo.NowLevel != ConfigInfo.RedpocketConfigs[0].Interval + 1)
+			if ((BottomCtrl.NowPage == PageEnum.Main || BottomCtrl.NowPage == PageEnum.Song) && UserInfo.NowLevel != ConfigInfo.RedpocketConfigs[0].Interval + 1)
 			{
 				MonoSingleton<NORDAVIA.ADMgr>.Inst.ShowFeedAd();
 			}
@@ -207,7 +207,7 @@ public class NextLevelPage : UIRoot<NextLevelPage, NextLevelPage.Data>
 			}
 			// isChangeRole here still holds the result of the previous AniHiden, since this
 			// animation has only just started.
-			if (UserInfo.RedProgress < UserInfo.RedMax && !isChangeRole && BottomCtrl.NowPage == PageEnum.Main)
+			if (UserInfo.RedProgress < UserInfo.RedMax && !isChangeRole && (BottomCtrl.NowPage == PageEnum.Main || BottomCtrl.NowPage == PageEnum.Song))
 			{
 				MonoSingleton<NORDAVIA.ADMgr>.Inst.ShowFeedAd();
 			}

@@ -143,6 +143,12 @@ public class RenderTex : MonoBehaviour
                         break;
                     }
 
+                    // The last config is skipped too when it is already the shown role.
+                    if (ConfigInfo.FigureConfigs[i].Id == CurrId)
+                    {
+                        continue;
+                    }
+
                     needAdd = ConfigInfo.FigureConfigs[i];
                     NewRoleNextLevel = needAdd.Level;
                 }

@@ -125,8 +125,9 @@ public class RequestMusic : MonoSingleton<RequestMusic>
 
             LoadFailDic[level] += 1;
             loadingLevel.Remove(level);
-            // Retries at once with no delay; the code below still runs for this failed attempt.
+            // Retries at once with no delay; this failed attempt ends here.
             StartCoroutine(DownMusic(level));
+            yield break;
         }
         loadingLevel.Remove(level);
         CheckLoadMusic();

@@ -32,7 +32,7 @@ public static class Utils
     /// </summary>
     public static string ToCNY(long diamonds)
     {
-        return ((int)(diamonds / 10000f * 100) / 100.0).ToString();
+        return (diamonds / 100 / 100.0).ToString();
     }
 
     /// <summary>

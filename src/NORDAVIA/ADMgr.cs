@@ -6,8 +6,9 @@ using static Common.Debugger;
 namespace NORDAVIA
 {
     /// <summary>
-    /// No real ads are shown. Reward and splash callbacks fire at once, and the banner, feed and
-    /// full-screen calls do nothing.
+    /// No real ads are shown. Reward and splash callbacks fire at once, the full-screen ad reports
+    /// at once that it closed after 0 seconds shown, the feed ad is only marked shown or hidden,
+    /// and the banner calls do nothing.
     /// </summary>
     public class ADMgr : MonoSingleton<ADMgr>
     {
@@ -83,8 +84,9 @@ namespace NORDAVIA
         /// <param name="adClose"></param>
         public void PlayFullScreenAd(out string msg,Action<int> adClose=null)
         {
-            // adClose is never invoked here.
+            // No ad is shown: it closes at once, after 0 seconds shown.
             msg = "";
+            adClose?.Invoke(0);
         }
 
         /// <summary>
@@ -116,6 +118,7 @@ namespace NORDAVIA
         /// </summary>
         public void ShowFeedAd()
         {
+            feedAdShown = true;
         }
 
         /// <summary>
@@ -123,7 +126,13 @@ namespace NORDAVIA
         /// </summary>
         public void HideFeedAd()
         {
+            feedAdShown = false;
         }
+
+        /// <summary>
+        /// Whether a feed ad would be on screen.
+        /// </summary>
+        private bool feedAdShown;
         protected override void Release()
         {
             Log("---> 释放广告管理器  <---", LogSetting.AdLog);

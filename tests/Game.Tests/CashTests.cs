@@ -38,11 +38,11 @@ public class CashTests
         Assert.Contains("TipText: 提现条件：余额满足500元", game.Show());
         game.Run("tap CNYPage.ToCNY_Btn_Fun");
         Assert.Equal("金币数量未达到提现要求！", Tip(game));
+        game.Run("tap BottomCtrl.SongClick");
         while ((long)game.Get("UserInfo", "DiamondCnt") < 3000) Pass(game);
         game.Wait(2.1f);
         long left = (long)game.Get("UserInfo", "DiamondCnt") - 3000;
         game.Run("tap BottomCtrl.MyClick");
-        game.Run("tap CNYPage.CNYVesselItemCollection[0].Click");
         game.Run("tap CNYPage.ToCNY_Btn_Fun");
         Assert.True(game.Until(() => WeChat(game)));
         game.Run("tap CNYPage.ToCNY_Btn_Fun");

@@ -3,6 +3,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.Loader;
+using Newtonsoft.Json.Linq;
 
 /// <summary>
 /// One start of the game as the README's command runs it (server stand-in, scene, frame loop, taps), loaded into a
@@ -73,6 +74,17 @@ public sealed class Game : IDisposable
         if (game.Show().Contains("[AgreementPage]")) game.Run("tap AgreementPage.AgreeOnclick");
         Assert.True(game.Until(() => !game.Show().Contains("[GameMgr]") && (bool)game.Get("RequestMusic", "Inst").GetType().GetField("IsLoadDone").GetValue(game.Get("RequestMusic", "Inst"))));
         return game;
+    }
+
+    /// <summary>A data folder whose server store (oss) holds the stand-in's own music list and its config as changed.</summary>
+    public static string Store(Action<JObject> change)
+    {
+        string data = Directory.CreateTempSubdirectory("game").FullName, oss = Directory.CreateDirectory(Path.Combine(data, "oss")).FullName, own = Path.Combine(AppContext.BaseDirectory, "oss");
+        File.Copy(Path.Combine(own, "music.json"), Path.Combine(oss, "music.json"));
+        var config = JObject.Parse(File.ReadAllText(Path.Combine(own, "config.json")));
+        change(config);
+        File.WriteAllText(Path.Combine(oss, "config.json"), config.ToString());
+        return data;
     }
 
     void Step(float seconds = 0.05f)

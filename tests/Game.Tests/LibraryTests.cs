@@ -83,10 +83,11 @@ public class LibraryTests
     {
         using var game = Game.Started();
         dynamic mgr = game.Get("GameMgr", "Inst");
-        foreach (var (diamonds, text) in new[] { (12345L, "12K 1.23元"), (9999L, "9999 0.99元"), (10000L, "10K 1元") })
+        foreach (var (diamonds, text) in new[] { (12345L, "12K 1.23元"), (5300L, "5300 0.53元"), (10000L, "10K 1元") })
         {
             Set(game, "UserInfo", "DiamondCnt", diamonds);
             Assert.Equal(text, string.Join(" ", (string[])mgr.CalcMoney()));
+            Assert.Equal(text.Split(' ')[1], Call(game, "Utils", "ToCNY", diamonds) + "元");
         }
         int count = ((dynamic)game.Get("ConfigInfo", "MusicConfigList")).Count;
         Assert.Equal(mgr.GetLevelDic(1)["id"], mgr.GetLevelDic(count + 1)["id"]);

@@ -89,17 +89,20 @@ public class MissionTests
     {
         using var g = Game.Started();
         Win(g, 5);
+        g.Type("UserInfo").GetField("PlayerLevel").SetValue(null, 4);
         g.Run("tap BottomCtrl.TaskClick");
         g.Run("press UI_Mession/child/Btn_CashMession");
-        Assert.Contains("CashMessionCount=1", g.Show());
-        Assert.Contains(Row0 + "Title: 2/2", g.Show());
+        Assert.Contains(Row0 + "Title: 4/2", g.Show());
         float pressed = (float)g.Get("UnityEngine.Time", "time");
         g.Run("press " + Row0 + "Btn_Recive");
         Assert.True(g.Until(() => g.Get("UserInfo", "WXOpenid") != null));
         g.Wait(pressed + 1.3f - (float)g.Get("UnityEngine.Time", "time"));
         g.Run("press " + Row0 + "Btn_Recive");
+        dynamic rows = ((dynamic)g.Get("Scene", "Root")).transform.Find("CashMessionPage/child/Parent");
+        rows.GetChild(2).Find("Btn_Recive").GetComponent(g.Type("UnityEngine.UI.Button")).onClick.Invoke();
         Assert.True(g.Until(() => g.Show().Contains("领取成功，稍后请去微信查看")));
-        Assert.Contains("CashMessionCount=0", g.Show());
+        Assert.Equal(new[] { 1 }, (List<int>)g.Get("UserInfo", "ReceivedCashIds"));
+        Assert.Contains("CashMessionCount=1", g.Show());
         g.Wait(2.5f);
         g.Run("press " + Row0 + "Btn_Recive");
         Assert.DoesNotContain("TipsPage/ShowText", g.Show());

@@ -1,3 +1,6 @@
+using System.Reflection;
+using Newtonsoft.Json.Linq;
+
 /// <summary>Jobs 5 next-level page (countdown, next, double, role progress, new role), 6 red packets, 7 double reward.</summary>
 public class RewardTests
 {
@@ -61,15 +64,18 @@ public class RewardTests
         Assert.DoesNotContain("[CashRedPage]", game.Show());
         Assert.Contains("[CNYPage]", game.Show());
         Assert.True((bool)((dynamic)game.Get("GuidePage", "Inst")).IsShowed);
-        // The fifth next press takes the full-screen ad path (its stand-in never closes): the page stays.
+        // The fifth next press takes the full-screen ad path, whose stand-in closes at once: the level starts.
         game.Run("tap BottomCtrl.SongClick");
         Next(game);
         game.Wait(0.3f);
-        Assert.Contains("[NextLevelPage]", game.Show());
+        Assert.DoesNotContain("[NextLevelPage]", game.Show());
         Assert.Contains("广告正在加载中...", game.Show());
-        game.Run("tap NextLevelPage.NextLevel_Btn_Fun");
         Assert.Contains("LevelText=6", game.Show());
         Assert.Contains("还差 <color=#EC1616>4</color> 首解锁红包", game.Show());
+        // Back on the song tab the next-level page still asks for the feed ad.
+        Pass(game);
+        object ads = game.Get("NORDAVIA.ADMgr", "Inst");
+        Assert.True((bool)ads.GetType().GetField("feedAdShown", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ads));
     }
 
     [Fact]
@@ -100,6 +106,30 @@ public class RewardTests
         game.Run("tap NewManPage.Reward_Btn_Fun");
         Assert.True(game.Until(() => Diamonds(game) == before + 1000));
         Assert.DoesNotContain("[NewManPage]", game.Show());
+    }
+
+    [Fact]
+    public void TheLastRoleIsShownOnceWhenReached()
+    {
+        using var game = Game.Started(Game.Store(config =>
+        {
+            config["figure"] = new JArray(config["figure"][0], config["figure"][1]);
+            config["figure"][1]["level"] = 2;
+        }));
+        int shown = 0;
+        for (int level = 1; level <= 4; level++)
+        {
+            Pass(game);
+            game.Wait(1.5f);
+            if (game.Show().Contains("[NewManPage]"))
+            {
+                shown++;
+                game.Run("tap NewManPage.Reward_Btn_Fun");
+            }
+            Next(game);
+            Assert.True(game.Until(() => game.Show().Contains("LevelText=" + (level + 1))));
+        }
+        Assert.Equal(1, shown);
     }
 
     [Fact]

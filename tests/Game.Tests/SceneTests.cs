@@ -1,4 +1,5 @@
 using System.Reflection;
+using Newtonsoft.Json.Linq;
 
 /// <summary>Jobs 15 (tabs and music), 16 (failures), 17 (review mode) and 19 (scene controls).</summary>
 public class SceneTests
@@ -60,12 +61,25 @@ public class SceneTests
     }
 
     [Fact]
+    public void APreloadedSongThatFailsIsTriedFiveTimesThenShownOnce()
+    {
+        using var game = new Game();
+        object session = typeof(Game).GetField("session", Private).GetValue(game), server = session.GetType().GetField("server", Private).GetValue(session);
+        string third = (string)JArray.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "oss", "music.json")))[3]["id"];
+        ((HashSet<string>)server.GetType().GetField("songs", Private).GetValue(server)).RemoveWhere(song => song.StartsWith(third));
+        game.Wait(0.2f);
+        game.Run("tap AgreementPage.AgreeOnclick");
+        Assert.True(game.Until(() => game.Show().Contains("text FloatPage/child/Content: 音乐加载失败，请检查网络")));
+        Assert.Equal(1, game.Get("UserInfo", "NowLevel"));
+        game.Run("tap FloatPage.Didable");
+        game.Wait(1);
+        Assert.DoesNotContain("FloatPage/child", game.Show());
+    }
+
+    [Fact]
     public void ReviewModeHidesTheOffersAndClosesPagesAtOnce()
     {
-        string data = Directory.CreateTempSubdirectory("game").FullName, oss = Directory.CreateDirectory(Path.Combine(data, "oss")).FullName, own = Path.Combine(AppContext.BaseDirectory, "oss");
-        File.Copy(Path.Combine(own, "music.json"), Path.Combine(oss, "music.json"));
-        File.WriteAllText(Path.Combine(oss, "config.json"), File.ReadAllText(Path.Combine(own, "config.json")).Replace("\"isHide\": false", "\"isHide\": true"));
-        using var game = Game.Started(data);
+        using var game = Game.Started(Game.Store(config => config["channel"][0]["isHide"] = true));
         game.Wait(0.2f);
         foreach (var name in new[] { "DoubleBtn", "TipBtn", "FreePhone", "Check", "BulletChat", "TaskBtn" }) Assert.Contains(name + "Active=False", game.Show());
         Assert.DoesNotContain("恭喜ID", game.Show());
