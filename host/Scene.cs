@@ -66,7 +66,13 @@ public static class Scene
     };
 
     /// <summary>Fields that point at the object itself rather than at a child.</summary>
-    static readonly HashSet<string> Self = new HashSet<string> { "RandomAvatarItem.Rtf", "TipsPage.Rtf", "ImageSelect.Target", "ImageSetNative.Target", "FrameAni.Target", "TwoPos.rect" };
+    static readonly HashSet<string> Self = new HashSet<string> { "RandomAvatarItem.Rtf", "TipsPage.Rtf", "ImageSelect.Target", "ImageSetNative.Target", "FrameAni.Target", "TwoPos.rect", "TweenScale.Traget" };
+
+    /// <summary>Children that sit below another child rather than on the panel, by "Type.field".</summary>
+    static readonly Dictionary<string, string> Paths = new Dictionary<string, string>
+    {
+        ["FloatPage.Btn_Cancel"] = "Cancel/Btn_Cancel", ["FloatPage.Text_Cancel"] = "Cancel/Text_Cancel",
+    };
 
     public static GameObject Root { get; private set; }
 
@@ -97,8 +103,8 @@ public static class Scene
         var answers = Ui("AnswerBtns", main);
         for (int i = 0; i < 3; i++) Ui("AnswerBtn" + (i + 1), answers.transform).AddComponent<AnswerItemTween>();
         answers.SetActive(false);
-        View.Show(answers, () => ((MainPage)parts[typeof(MainPage)]).AnswerBtnActive);
-        View.Show(parts[typeof(BulletChatCtrl)].gameObject, () => ((MainPage)parts[typeof(MainPage)]).BulletChatActive);
+        View.Show(answers, parts[typeof(MainPage)], "AnswerBtnActive");
+        View.Show(parts[typeof(BulletChatCtrl)].gameObject, parts[typeof(MainPage)], "BulletChatActive");
         var level = Ui("LevelNumber", main).AddComponent<ImageText>();
         Set(level, "mFront", Ui("Font", Root.transform).AddComponent<MyFont>().gameObject);
         View.Text(level, () => ((MainPage)parts[typeof(MainPage)]).LevelText);
@@ -175,7 +181,7 @@ public static class Scene
         if (!IsSceneType(type)) return field.GetValue(part);
         if (field.Name == "Template" && type == typeof(GameObject)) return Template(part, panel, key);
         var parent = field.Name == "child" || field.Name == "mask" ? part.transform : panel;
-        return Make(parent, field.Name, type, key);
+        return Make(parent, Paths.TryGetValue(key, out string path) ? path : field.Name, type, key);
     }
 
     /// <summary>A pool's template: one child, keyed for the finder, per field of the vessel it makes.</summary>

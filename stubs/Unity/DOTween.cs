@@ -194,23 +194,24 @@ namespace DG.Tweening
         }
     }
 
+    // A null tween is nothing to act on: each call takes it without throwing.
     public static class TweenExtensions
     {
         public static T Pause<T>(this T t) where T : Tween
         {
-            t.playing = false;
+            if (t != null) t.playing = false;
             return t;
         }
 
         public static T Play<T>(this T t) where T : Tween
         {
-            if (t.active && !t.complete) t.playing = true;
+            if (t?.active == true && !t.complete) t.playing = true;
             return t;
         }
 
         public static void Restart(this Tween t)
         {
-            if (!t.active) return;
+            if (t?.active != true) return;
             if (!t.started) t.Startup(false);
             t.position = t.completedLoops = 0;
             t.complete = t.backwards = false;
@@ -220,24 +221,25 @@ namespace DG.Tweening
 
         public static void Kill(this Tween t)
         {
-            if (t.active) t.DoKill();
+            if (t?.active == true) t.DoKill();
         }
 
         public static void PlayForward(this Tween t)
         {
+            if (t == null) return;
             t.backwards = false;
             t.Play();
         }
 
         public static void PlayBackwards(this Tween t)
         {
-            if (!t.active || t.position <= 0 && t.completedLoops == 0) return;
+            if (t?.active != true || t.position <= 0 && t.completedLoops == 0) return;
             t.backwards = true;
             t.complete = false;
             t.playing = true;
         }
 
-        public static bool IsPlaying(this Tween t) => t.active && t.playing;
+        public static bool IsPlaying(this Tween t) => t?.active == true && t.playing;
     }
 
     public static class ShortcutExtensions

@@ -89,9 +89,11 @@ public class CashTests
             Assert.True(game.Until(() => Bullets(game) == 1));
             game.Wait(10.2f);
             Assert.Equal(2, Bullets(game));
+            game.Wait(5.3f);
             game.Run("tap MainPage.BulletChatBtnOnclick");
             game.Wait(0.1f);
             Assert.Equal(0, Bullets(game));
+            foreach (dynamic item in ((dynamic)game.Get("Scene", "Root")).transform.Find("BulletChatCtrl").GetComponent(game.Type("BulletChatCtrl")).BulletChatList) Assert.True(item.IsRecovery);
         }
         using var again = Game.Started(data);
         again.Wait(11);

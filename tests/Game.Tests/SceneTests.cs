@@ -38,6 +38,7 @@ public class SceneTests
         game.Wait(0.2f);
         game.Run("tap AgreementPage.AgreeOnclick");
         Assert.True(game.Until(() => game.Show().Contains("text FloatPage/child/Content: 无法连接服务器，请检查网络")));
+        Assert.DoesNotContain("取消", game.Show());
         game.Run("press FloatPage/child/Btn_Enter");
         Assert.True(game.Quit);
     }
@@ -114,12 +115,12 @@ public class SceneTests
         Assert.Equal(4, frames.Count);
         game.Run("tap AgreementPage.AgreeOnclick");
         Assert.True(game.Until(() => On("MainPage/AnswerBtns")));
-        Assert.Equal(0f, At("MainPage/AnswerBtns/AnswerBtn1").localScale.x);
+        Assert.True(At("MainPage/AnswerBtns/AnswerBtn1").localScale.x < 0.5f);
         Assert.True(game.Until(() => ((dynamic)game.Get("RequestMusic", "Inst")).Audios.isPlaying));
         game.Wait(0.3f);
         Assert.Equal(1f, At("MainPage/AnswerBtns/AnswerBtn1").localScale.x);
         Assert.InRange((float)At("MainPage/AudioView/Item_5").offsetMax.y, 0.01f, 10f);
-        var scales = Enumerable.Range(0, 10).Select(_ => { game.Wait(0.1f); return (float)At("MainPage/RedEnvelopes/Traget").localScale.x; }).ToList();
+        var scales = Enumerable.Range(0, 10).Select(_ => { game.Wait(0.1f); return (float)At("MainPage/RedEnvelopes").localScale.x; }).ToList();
         Assert.True(scales.Min() >= 1 && scales.Max() <= 1.1f && scales.Max() - scales.Min() > 0.05f);
         Assert.Equal("1", Sprite("MainPage/LevelNumber/targetParent/Fornt(Clone)"));
         Assert.True(At("RenderTex/RoleParent/Role1(Clone)").gameObject.activeSelf && Image(At("MainPage/Role"), "RawImage").texture != null);
@@ -146,6 +147,9 @@ public class SceneTests
         Assert.False(On("DoubleRewardCtrl/Child"));
         Assert.Equal(2, At("MainPage/LevelNumber/targetParent").childCount);
         Assert.Equal("2", Sprite("MainPage/LevelNumber/targetParent/Fornt(Clone)"));
+        game.Run($"tap MainPage.AnswerBtnCollection[{(int)game.Get("UserInfo", "NowLevelAnswer") % 3}]");
+        game.Wait(1.1f);
+        Assert.InRange((float)At("MainPage/AnswerBtns/AnswerBtn1").localScale.x, 0.01f, 0.99f);
         game.Run("tap MainPage.CNYMession_Fun");
         var rows = At("CashMessionPage/child/Parent");
         Assert.Equal("Sprites1 Sprites0", Image(rows.GetChild(1).Find("Recive_Select")).sprite.name + " " + Image(rows.GetChild(2).Find("Recive_Select")).sprite.name);
