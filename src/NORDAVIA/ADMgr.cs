@@ -24,6 +24,11 @@ namespace NORDAVIA
         /// </summary>
         private bool isInit = false;
 
+        /// <summary>
+        /// Whether a feed ad would be on screen.
+        /// </summary>
+        private bool feedAdShown;
+
         private static AndroidJavaObject activity;
         
         public static event Action<string> DefualtRewardAdCallBack;
@@ -128,11 +133,6 @@ namespace NORDAVIA
         {
             feedAdShown = false;
         }
-
-        /// <summary>
-        /// Whether a feed ad would be on screen.
-        /// </summary>
-        private bool feedAdShown;
         protected override void Release()
         {
             Log("---> 释放广告管理器  <---", LogSetting.AdLog);
