@@ -72,10 +72,8 @@ public class CashMessionPage : UIRoot<CashMessionPage>
         }
 
     }
-    int lastClick;
     void OnClick(int id)
     {
-        lastClick = id;
         TipsPage.Inst.ShowTip("看完广告，现金立马到账");
 
         if (string.IsNullOrEmpty(UserInfo.WXOpenid))

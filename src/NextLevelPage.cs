@@ -152,8 +152,10 @@ public class NextLevelPage : UIRoot<NextLevelPage, NextLevelPage.Data>
 		else
 		{
 			Find();
+			// The level page is Main before any tab trip and Song after one.
+			bool onLevelPage = BottomCtrl.NowPage == PageEnum.Main || BottomCtrl.NowPage == PageEnum.Song;
 			// The feed ad is skipped on the level right after the first red-pocket interval.
-			if ((BottomCtrl.NowPage == PageEnum.Main || BottomCtrl.NowPage == PageEnum.Song) && UserInfo.NowLevel != ConfigInfo.RedpocketConfigs[0].Interval + 1)
+			if (onLevelPage && UserInfo.NowLevel != ConfigInfo.RedpocketConfigs[0].Interval + 1)
 			{
 				MonoSingleton<NORDAVIA.ADMgr>.Inst.ShowFeedAd();
 			}
@@ -207,7 +209,7 @@ public class NextLevelPage : UIRoot<NextLevelPage, NextLevelPage.Data>
 			}
 			// isChangeRole here still holds the result of the previous AniHiden, since this
 			// animation has only just started.
-			if (UserInfo.RedProgress < UserInfo.RedMax && !isChangeRole && (BottomCtrl.NowPage == PageEnum.Main || BottomCtrl.NowPage == PageEnum.Song))
+			if (UserInfo.RedProgress < UserInfo.RedMax && !isChangeRole && onLevelPage)
 			{
 				MonoSingleton<NORDAVIA.ADMgr>.Inst.ShowFeedAd();
 			}

@@ -22,6 +22,7 @@ public class GameServer
         public DateTime AddHpTime, LastLotteryDate, LastSign, LastLogin, Day;
         public readonly List<int> TaskIds = new List<int>(), DoubledTasks = new List<int>(), CashIds = new List<int>(), Figures = new List<int>(), Tiers = new List<int>();
         public readonly List<Record> History = new List<Record>();
+        public int UserLevel => Level / 5 + 1;
     }
 
     record Record(string CreateTime, double Amount)
@@ -143,7 +144,7 @@ public class GameServer
             p.LastLogin = now;
             return Ok(new
             {
-                playerId = p.Id, diamond = p.Diamond, serverTime = now.ToString("s"), level = p.Level, userLevel = p.Level / 5 + 1,
+                playerId = p.Id, diamond = p.Diamond, serverTime = now.ToString("s"), level = p.Level, userLevel = p.UserLevel,
                 signDayNum = p.SignDayNum, hp = p.Hp, addHpTime = p.AddHpTime.ToString("s"), nickName = "玩家" + code[..Math.Min(6, code.Length)],
                 cashId = p.CashId, phoneShard = p.PhoneShard, lastLotteryCount = p.LotteryCount, lastLotteryDate = p.LastLotteryDate.ToString("s"),
                 taskIds = p.TaskIds, receivedCashIds = p.CashIds, redEnergy = p.RedEnergy, doubleDiamond = p.DoubleDiamond, adRedCount = p.AdRedCount,
@@ -307,7 +308,7 @@ public class GameServer
                 return Ok(new { diamondTotal = p.Diamond });
             case "/game/receiveCashTask":
                 item = Find("cash_task", f["cashId"]);
-                if (item == null || p.Level / 5 + 1 < N(item, "goal"))
+                if (item == null || p.UserLevel < N(item, "goal"))
                 {
                     return Fail("任务目标未达成");
                 }
