@@ -72,6 +72,9 @@ public static class Scene
     static readonly Dictionary<string, string> Paths = new Dictionary<string, string>
     {
         ["FloatPage.Btn_Cancel"] = "Cancel/Btn_Cancel", ["FloatPage.Text_Cancel"] = "Cancel/Text_Cancel",
+        ["CNYPage.ProgressGO"] = "info2/ProgressGO", ["CNYPage.TipText"] = "info2/TipText",
+        ["CNYPage.Titel"] = "info2/ProgressGO/Titel", ["CNYPage.DesText"] = "info2/ProgressGO/DesText",
+        ["CNYPage.Progress"] = "info2/ProgressGO/Progress", ["CNYPage.ProgressText"] = "info2/ProgressGO/ProgressText",
     };
 
     public static GameObject Root { get; private set; }
