@@ -43,7 +43,8 @@ public class BulletChatCtrl : MonoBehaviour
             HttpHandler.RequestWinList((token) =>
             {
                 winList = token.Value<JArray>("winnerPlayers");
-                StartShowBulletChat();
+                // Disabled before the reply came: OnEnable starts the chat instead.
+                if (isEnable) StartShowBulletChat();
             });
         }
         else
@@ -61,6 +62,7 @@ public class BulletChatCtrl : MonoBehaviour
     }
     public void MoveBulletChat()
     {
+        if (winList.Count == 0) return;
         count+=1;
         BulletChatItem BulletChat = null;
         // This picks the last free item, and a new one is made only when none is free, so the pool
@@ -79,7 +81,7 @@ public class BulletChatCtrl : MonoBehaviour
             BulletChatList.Add(BulletChat);
         }
         // count is raised before it is used, so the first message shows entry 1, and the list
-        // wraps by modulo. An empty list divides by zero.
+        // wraps by modulo. An empty list shows nothing.
         JToken record = winList[count%winList.Count];
         var randomId = record.Value<string>("randId");
         var amount = record.Value<int>("amount");

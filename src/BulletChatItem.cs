@@ -24,12 +24,12 @@ public class BulletChatItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Pause stops the move without killing it, and the item is parked back at x 500.
+    /// The move is killed, and the item is parked back at x 500.
     /// </summary>
     public void Recovery()
     {
         IsRecovery = true;
-        tween.Pause();
+        tween.Kill();
         tween = null;
         (transform as RectTransform).anchoredPosition = new Vector2(500, 0);
     }

@@ -84,8 +84,8 @@ public class CashMessionPage : UIRoot<CashMessionPage>
         TipsPage.Inst.ShowTip("看完广告，现金立马到账");
  
 
-        // Only the first task clicked is accepted until SetUI resets ShowAdId to -1. Later clicks
-        // on other tasks are ignored.
+        // Only the first task clicked is accepted until its ad has been asked for. Clicks on other
+        // tasks meanwhile are ignored.
         if(ShowAdId == -1)
         {
             ShowAdId = id;
@@ -100,8 +100,8 @@ public class CashMessionPage : UIRoot<CashMessionPage>
     bool Alive = false;
     IEnumerator ShowAd(int id)
     {
-        // Blocks a second ad while one is pending. Alive is cleared only in SetUI, after a
-        // successful claim.
+        // Blocks a second ad while one is pending. Alive is cleared once the ad has been asked
+        // for, so a skipped ad or a refused claim leaves the tasks open.
         if (Alive)
         {
             yield break;
@@ -120,6 +120,8 @@ public class CashMessionPage : UIRoot<CashMessionPage>
                 SetUI();
             });
         }, out string msg);
+        Alive = false;
+        ShowAdId = -1;
     }
 
 

@@ -99,9 +99,9 @@ public class CashRedPage : UIRoot<CashRedPage, CashRedPage.Data>
 
         TotalText = param.TotalCash.ToString("F2");
 
+        Guide.SetActive(param.isFirst);
         if (param.isFirst)
         {
-            Guide.SetActive(true);
             GuidePage.Inst.AnswerGuide(true, HandPos.anchoredPosition);
         }
     }

@@ -12,6 +12,7 @@ public class DoubleRewardCtrl : MonoSingleton<DoubleRewardCtrl>
     public Image Image;
     public Sprite[] Sprites;
     public Text RewardText;
+    private Timer _timer;
 
     protected override void Construct()
     {
@@ -41,8 +42,9 @@ public class DoubleRewardCtrl : MonoSingleton<DoubleRewardCtrl>
         Image.SetNativeSize();
 
         Child.SetActive(true);
-        // Each call registers its own timer. An earlier timer can hide a toast shown later.
-        Timer.Register(2f, () =>
+        // A new toast cancels the earlier one's timer, so each shows its full 2 seconds.
+        _timer?.Cancel();
+        _timer = Timer.Register(2f, () =>
         {
             Child.SetActive(false);
         });

@@ -84,7 +84,7 @@ public class FrameAni : MonoBehaviour
         set { m_OnCurrLoopEnd = value; }
     }
 
-    [FormerlySerializedAs("onAniEnd")]
+    [FormerlySerializedAs("onFrameChenged")]
     [SerializeField]
     [Tooltip("当 当前帧数变动时")]
     private FrameAni.OnFrameChengedEvent m_OnFrameChenged = new FrameAni.OnFrameChengedEvent();
@@ -168,10 +168,12 @@ public class FrameAni : MonoBehaviour
             {
                 CurrIndedx++;
                 // Without Loop the index is not wrapped. ChangeSprite then sees it past the end
-                // and raises the end events instead of setting a sprite.
+                // and raises the end events instead of setting a sprite. With Loop the loop end
+                // is raised as the index wraps.
                 if (CurrIndedx >= Frames.Count && Loop)
                 {
                     CurrIndedx = 0;
+                    m_OnCurrLoopEnd.Invoke();
                 }
                 ChangeSprite();
                 TimeNow = 0;
@@ -196,6 +198,7 @@ public class FrameAni : MonoBehaviour
         {
             if (!Loop)
             {
+                Playing = false;
                 m_OnAniEnd.Invoke();
             }
             m_OnCurrLoopEnd.Invoke();

@@ -81,14 +81,15 @@ public class HttpHandler
             if (response == null)
             {
                 Debugger.LogError("---> id:"+id + " 请求url " + ServerUrl + url + " 未接收到数据，检查网络 ");
-                // The quit dialog appears only after more than three failed attempts, but the
-                // retry below still runs each time, including after the dialog is shown.
+                // The quit dialog appears after more than three failed attempts, and the retries
+                // end there.
                 if (repeat > 3)
                 {
                     FloatPage.SetContent("无法连接服务器，请检查网络", () =>
                     {
                         Application.Quit();
                     }).Show();
+                    return;
                 }
                 
                 PostRequest(url,fieldDic,callBack,++repeat);

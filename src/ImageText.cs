@@ -156,7 +156,7 @@ public class ImageText : MonoBehaviour
                     else
                     {
                         int temp = Pool.Length - 1 - i;
-                        current.transform.localPosition = Offset - temp * Space - new Vector2(AddRange(each, 0, temp - 2).x + each[temp - 1].x, 0f)
+                        current.transform.localPosition = Offset - temp * Space - new Vector2(AddRange(each, i, Pool.Length - 2).x, 0f)
                             - new Vector2(each[Pool.Length - 1].x, 0f);
                     }
                 }

@@ -44,6 +44,8 @@ public class RandomAvatarItem : MonoBehaviour
             IsJumped = true;
             Timer.Register(UnityEngine.Random.Range(0.5f, 1.5f), () =>
             {
+                // A round that has ended leaves its avatars where HideAllAvatar put them.
+                if (!Alive) return;
                 // SelectBtn is zero-based but GetAntherAnswer takes a one-based answer, hence the
                 // +1; e.g. SelectBtn 0 gives {1, 2}, the two other buttons.
                 var anotherIndex = MonoSingleton<RandomAvatarMgr>.Inst.GetAntherAnswer(SelectBtn + 1);
@@ -95,7 +97,12 @@ public class RandomAvatarItem : MonoBehaviour
         Rtf.DOAnchorPos(aimPos, 0.5f).OnComplete(() =>
         {
             // The item joins its new stack only once it arrives, so SortAvatar never lays out an
-            // avatar still in motion.
+            // avatar still in motion, and only while its round goes on.
+            if (!Alive)
+            {
+                _isMoving = false;
+                return;
+            }
             MonoSingleton<RandomAvatarMgr>.Inst.sortAvatarDic[SelectBtn][IsLeft].Add(this);
             _isMoving = false;
             MonoSingleton<RandomAvatarMgr>.Inst.SortAvatar(SelectBtn, IsLeft);

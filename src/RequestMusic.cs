@@ -68,7 +68,7 @@ public class RequestMusic : MonoSingleton<RequestMusic>
             {
                 return;
             }
-            var firstKey = keyCollect[0];
+            var firstKey = keyCollect.Min();
             for (var j = 0; j < 10; j++)
             {
                 firstKey += 1;
@@ -98,12 +98,14 @@ public class RequestMusic : MonoSingleton<RequestMusic>
         if (request.isDone && request.error == null && request.downloadHandler.data != null && request.downloadHandler.data.Length!=0)
         {
             var tempAudio = DownloadHandlerAudioClip.GetContent(request);
+            request.Dispose();
             audioClipDic.Add(level,tempAudio);
             Debugger.Log($"第{level}关 音乐加载完成 音乐名 {musicName}");
         }
         else
         {
             Debugger.Log($"第{level}关 音乐加载失败 {url}"+request.error);
+            request.Dispose();
             if (!LoadFailDic.Keys.Contains(level))
             {
                 LoadFailDic.Add(level,0);

@@ -194,7 +194,7 @@ public class RoulettePage : UIRoot<RoulettePage>
 	/// </summary>
 	private void GetBtn()
 	{
-        if (UserInfo.LastLotteryCount < 20)
+        if (UserInfo.LastLotteryCount < ConfigInfo.LotteryConfig.Lottery_Count)
         {
             if(tweener!=null && tweener.IsPlaying())
             {
@@ -318,7 +318,7 @@ public class RoulettePage : UIRoot<RoulettePage>
 
         Vector3 eulerAngles = Roulette.localRotation.eulerAngles;
 
-        float start = -Mathf.Abs(eulerAngles.z)%360;
+        float start = eulerAngles.z % 360;
 		float angle = -360*Times+Angles[lotteryId-1];
 
         UnityEngine.Debug.Log("angle  "+angle);

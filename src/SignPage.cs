@@ -181,15 +181,15 @@ public class SignPage : MonoBehaviourContext
 
             if (i == signCount)
             {
-                sg.SetItem(1);
+                sg.SetItem(2);
             }
             else if (i < signCount)
             {
-                sg.SetItem(0);
+                sg.SetItem(1);
             }
             else
             {
-                sg.SetItem(2);
+                sg.SetItem(0);
             }
 
             sg.DayText = "第" + NumberCast(i + 1) + "天";

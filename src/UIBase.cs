@@ -82,6 +82,14 @@ public abstract class UIBase : MonoBehaviourContext
 		}
 	}
 
+	/// <summary>
+	/// A destroyed panel leaves the list, so later panels never sort against it.
+	/// </summary>
+	protected virtual void OnDestroy()
+	{
+		UIBase.AllUI.Remove(this);
+	}
+
 	public static void HidenAll()
 	{
 		Messenger.Broadcast("MSG_DisaleAllRootUI");

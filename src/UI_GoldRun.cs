@@ -196,6 +196,9 @@ public class UI_GoldRun : MonoBehaviour
         IEnumerator Runer()
         {
             runner.CurrCount = runner.Count;
+            // With no items nothing completes, so the run ends at once.
+            if (runner.Count <= 0)
+                OnEnd();
 
             for (int i = 0; i < runner.Count; i++)
             {
@@ -205,6 +208,7 @@ public class UI_GoldRun : MonoBehaviour
 
                 vessel.InitVessel(Instance.transform);
                 vessel.SetPositon(runner.PosStart);
+                vessel.transform.localScale = runner.Scale;
                 vessel.Active();
 
                 int index = i;

@@ -183,6 +183,11 @@ namespace Tween
             {
                 Back.Kill();
             }
+
+            if (timer != null)
+            {
+                Timer.Kill();
+            }
         }
 
         private void ToTweenerEnd()

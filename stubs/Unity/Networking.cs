@@ -19,7 +19,7 @@ namespace UnityEngine.Networking
         }
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
 
@@ -34,6 +34,11 @@ namespace UnityEngine.Networking
         {
             this.url = url;
             this.downloadHandler = downloadHandler;
+        }
+
+        // Nothing native is held here.
+        public void Dispose()
+        {
         }
 
         // Starts the GET on a worker thread; the result lands on the main thread at the start of a later frame.

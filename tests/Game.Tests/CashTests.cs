@@ -69,11 +69,16 @@ public class CashTests
         game.Wait(3.1f);
         Assert.Equal(game.Get("UserInfo", "PhoneShard") + "/100", Value(game, "TextProc"));
         Assert.StartsWith(new[] { "手机碎片", "金币", "现金红包" }[int.Parse(Value(game, "ShowImageIndex"))], Value(game, "GettedContent"));
+        dynamic wheel = ((dynamic)game.Get("Scene", "Root")).transform.Find("RoulettePage/child/Roulette");
         for (int left = 18; left >= 0; left--)
         {
+            float stopped = wheel.localRotation.eulerAngles.z;
             game.Run("tap RoulettePage.GetBtn");
             Assert.True(game.Until(() => Value(game, "EndRouletteTimes") == left.ToString()));
-            game.Wait(3.1f);
+            game.Wait(0.05f);
+            // The next turn starts where the wheel stopped.
+            Assert.InRange((wheel.localRotation.eulerAngles.z - stopped + 540) % 360, 150f, 180.5f);
+            game.Wait(3.05f);
         }
         game.Run("tap RoulettePage.GetBtn");
         Assert.Equal("今日抽奖次数用完", Tip(game));

@@ -24,7 +24,8 @@ public class MissionTests
         }
         using (var g = Game.Started(data))
         {
-            Assert.Contains("SignCollection[6] DayText=第七天 RewardText=0.5元", g.Show());
+            Assert.Contains("SignCollection[0] DayText=第一天 RewardText=0.1元 BgImage=2 GetIndex=0", g.Show());
+            Assert.Contains("SignCollection[6] DayText=第七天 RewardText=0.5元 BgImage=0 GetIndex=0", g.Show());
             g.Run("tap SignPage.ReceiveReward 0");
             Assert.True(g.Until(() => g.Show().Contains("DiamondCount=1000")));
             Assert.DoesNotContain("[SignPage]", g.Show());

@@ -39,6 +39,9 @@ public class SceneTests
         game.Run("tap AgreementPage.AgreeOnclick");
         Assert.True(game.Until(() => game.Show().Contains("text FloatPage/child/Content: 无法连接服务器，请检查网络")));
         Assert.DoesNotContain("取消", game.Show());
+        int requests = (int)game.Get("HttpHandler", "id");
+        game.Wait(1);
+        Assert.Equal(requests, game.Get("HttpHandler", "id"));
         game.Run("press FloatPage/child/Btn_Enter");
         Assert.True(game.Quit);
     }
@@ -111,8 +114,17 @@ public class SceneTests
         bool On(string path) => At(path).gameObject.activeSelf;
         string Sprite(string path) => Image(At(path)).sprite.name;
         var frames = new HashSet<string>();
+        dynamic loading = At("GameMgr/LoadPage/Loading").GetComponent(game.Type("FrameAni"));
+        int loops = 0, ends = 0;
+        dynamic Count(Action count) => Delegate.CreateDelegate(game.Type("UnityEngine.Events.UnityAction"), count.Target, count.Method);
+        loading.onCurrLoopEnd.AddListener(Count(() => loops++));
+        loading.onAniEnd.AddListener(Count(() => ends++));
         for (int i = 0; i < 30; i++, game.Wait(0.05f)) frames.Add(Sprite("GameMgr/LoadPage/Loading"));
         Assert.Equal(4, frames.Count);
+        Assert.True(loops >= 1 && ends == 0);
+        ((object)loading).GetType().GetField("Loop", Private).SetValue(loading, false);
+        game.Wait(1.5f);
+        Assert.Equal(1, ends);
         game.Run("tap AgreementPage.AgreeOnclick");
         Assert.True(game.Until(() => On("MainPage/AnswerBtns")));
         Assert.True(At("MainPage/AnswerBtns/AnswerBtn1").localScale.x < 0.5f);
