@@ -1,6 +1,6 @@
 using System.Text.RegularExpressions;
 
-/// <summary>Jobs 2 answer a level, 3 lives, 4 remove a wrong answer, 18 decoy avatars.</summary>
+/// <summary>Answering a level, lives, removing a wrong answer and the decoy avatars.</summary>
 public class AnswerTests
 {
     static int Answer(Game game) => (int)game.Get("UserInfo", "NowLevelAnswer");

@@ -1,6 +1,6 @@
 using System.Text.RegularExpressions;
 
-/// <summary>Jobs 11 withdrawal and history, 12 prize wheel, 13 bullet chat, 14 feedback, 21 links.</summary>
+/// <summary>Withdrawal and its history, the prize wheel, the bullet chat, feedback and the links.</summary>
 public class CashTests
 {
     static string Tip(Game game)

@@ -1,7 +1,7 @@
 using System.Reflection;
 using Newtonsoft.Json.Linq;
 
-/// <summary>Job 20 (library calls), with the rules of Utils and DataUtil they rest on (versions, days, money, config values), through the game's classes.</summary>
+/// <summary>The library calls, with the rules of Utils and DataUtil they rest on (versions, days, money, config values), through the game's classes.</summary>
 public class LibraryTests
 {
     const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;

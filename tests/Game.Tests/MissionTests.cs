@@ -1,4 +1,4 @@
-/// <summary>Jobs 8 daily sign-in, 9 daily missions (task tab, RewardJewelPage, red point), 10 cash missions.</summary>
+/// <summary>Daily sign-in, daily missions (task tab, RewardJewelPage, red point) and cash missions.</summary>
 public class MissionTests
 {
     const string Row0 = "CashMessionPage/child/Parent/Template(Clone)(Clone)/";

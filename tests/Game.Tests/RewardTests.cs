@@ -1,7 +1,7 @@
 using System.Reflection;
 using Newtonsoft.Json.Linq;
 
-/// <summary>Jobs 5 next-level page (countdown, next, double, role progress, new role), 6 red packets, 7 double reward.</summary>
+/// <summary>The next-level page (countdown, next, double, role progress, new role), red packets and the double reward.</summary>
 public class RewardTests
 {
     static long Diamonds(Game game) => (long)game.Get("UserInfo", "DiamondCnt");

@@ -1,7 +1,7 @@
 using System.Reflection;
 using Newtonsoft.Json.Linq;
 
-/// <summary>Jobs 15 (tabs and music), 16 (failures), 17 (review mode) and 19 (scene controls).</summary>
+/// <summary>Tabs and music, failures, review mode and the scene controls.</summary>
 public class SceneTests
 {
     const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;

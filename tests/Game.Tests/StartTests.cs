@@ -1,4 +1,4 @@
-/// <summary>Job 1: start and load.</summary>
+/// <summary>Start and load.</summary>
 public class StartTests
 {
     [Fact]
