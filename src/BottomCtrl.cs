@@ -75,8 +75,8 @@ public class BottomCtrl : MonoBehaviourContext
         Inst = this;
         // Both handlers wait until the data is loaded, because the badge and IsHide depend on the
         // configuration and user data.
-        Messenger.AddListener("MSG_DataInitOver", UpdateRedPoint);
-        Messenger.AddListener("MSG_DataInitOver", () =>
+        Messenger.AddListener(Constant.MSG_DataInitOver, UpdateRedPoint);
+        Messenger.AddListener(Constant.MSG_DataInitOver, () =>
         {
             TainmentActive = true;
             // The task tab is hidden while the server's hide flag is on.

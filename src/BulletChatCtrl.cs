@@ -17,7 +17,7 @@ public class BulletChatCtrl : MonoBehaviour
     private Timer _timer;
     private void Awake()
     {
-        Messenger.AddListener("MSG_DataInitOver", () =>
+        Messenger.AddListener(Constant.MSG_DataInitOver, () =>
         {
             isInit = true;
             // Init runs only after both the data has loaded and the object is enabled, whichever

@@ -172,7 +172,7 @@ public class CNYPage : UIRoot<CNYPage, CNYPage.Data>
         {
             // The listener is added once per show and removed in HidenUI, so repeated refreshes
             // never register SetUI twice.
-            Messenger.AddListener("MSG_WithdrawalSecceed", SetUI);
+            Messenger.AddListener(Constant.MSG_WithdrawalSecceed, SetUI);
             isAddListener = true;
         }
 
@@ -269,7 +269,7 @@ public class CNYPage : UIRoot<CNYPage, CNYPage.Data>
         // hidden.
         if (isAddListener)
         {
-            Messenger.RemoveListener("MSG_WithdrawalSecceed", SetUI);
+            Messenger.RemoveListener(Constant.MSG_WithdrawalSecceed, SetUI);
             isAddListener = false;
         }
     }

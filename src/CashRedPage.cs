@@ -51,7 +51,7 @@ public class CashRedPage : UIRoot<CashRedPage, CashRedPage.Data>
     void NextLevel_Btn_Fun()
     {
         UIBase.HidenAll();
-        Messenger.Broadcast("MSG_StartLevel");
+        Messenger.Broadcast(Constant.MSG_StartLevel);
     }
 
     void Cash_Btn_Fun()

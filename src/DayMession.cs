@@ -81,7 +81,7 @@ public class DayMession : UIRoot<DayMession>
                 HttpHandler.ReceiveDailyTask(index, doubleIs, (Newtonsoft.Json.Linq.JToken token2) =>
                 {
                     long cnt = token2.ToObject<Newtonsoft.Json.Linq.JObject>().GetValue("diamondTotal").ToObject<long>();
-                    Messenger<long>.Broadcast("MSG_SetDiamondUI", cnt);//可以领
+                    Messenger<long>.Broadcast(Constant.MSG_SetDiamondUI, cnt);//可以领
                 });
             };
 
@@ -89,7 +89,7 @@ public class DayMession : UIRoot<DayMession>
             RewardJewelPage.Active(SummonaDiamond);//可以领取，显示领取界面
             // The balance is updated with the normal total right away. A doubled claim later
             // broadcasts the new total.
-            Messenger<long>.Broadcast("MSG_SetDiamondUI", SummonaDiamondTotal);//普通领取了
+            Messenger<long>.Broadcast(Constant.MSG_SetDiamondUI, SummonaDiamondTotal);//普通领取了
 
 
 

@@ -196,7 +196,7 @@ public class GameMgr : MonoSingleton<GameMgr>
                 Debug.Log("玩家头像地址" + avatarURL);
                 HttpHandler.GetRawImage(avatarURL, delegate (HTTPRequest request, HTTPResponse response) {
                     UserInfo.UserAvatar = response.DataAsTexture2D;
-                    Messenger.Broadcast("MSG_LoadUserAvatarComplete");
+                    Messenger.Broadcast(Constant.MSG_LoadUserAvatarComplete);
                     Debugger.Log("获取玩家头像完成");
                 
                 });
@@ -209,7 +209,7 @@ public class GameMgr : MonoSingleton<GameMgr>
             if (loginSucceedCallBack != null)
             {
                 LoadMusic();
-                Messenger<int>.Broadcast("MSG_SetDoubleRound", doubleRound);
+                Messenger<int>.Broadcast(Constant.MSG_SetDoubleRound, doubleRound);
                 loginSucceedCallBack();
             }
             else
@@ -223,7 +223,7 @@ public class GameMgr : MonoSingleton<GameMgr>
 
                 loadPregress += 0.2f;
                 StartCoroutine(WaitLoad());
-                Messenger<int>.Broadcast("MSG_SetDoubleRound", doubleRound);
+                Messenger<int>.Broadcast(Constant.MSG_SetDoubleRound, doubleRound);
 
                 Debugger.Log("登录完成");
             }
@@ -239,7 +239,7 @@ public class GameMgr : MonoSingleton<GameMgr>
         {
             if (loadOver)
             {
-                Messenger.Broadcast("MSG_DataInitOver");
+                Messenger.Broadcast(Constant.MSG_DataInitOver);
                 yield break;
             }
             yield return new WaitForEndOfFrame();
@@ -399,7 +399,7 @@ public class GameMgr : MonoSingleton<GameMgr>
             }
 
 
-            Messenger<long>.Broadcast("MSG_SetDiamondUI", diamondTotal);
+            Messenger<long>.Broadcast(Constant.MSG_SetDiamondUI, diamondTotal);
         });
     }
     /// <summary>

@@ -43,7 +43,7 @@ public class GetDoubleRewardPage : MonoSingleton<GetDoubleRewardPage>
         {
             HttpHandler.GetDoubleReward((token) =>
             {
-                Messenger<int>.Broadcast("MSG_SetDoubleRound", token.Value<int>("doubleRound"));
+                Messenger<int>.Broadcast(Constant.MSG_SetDoubleRound, token.Value<int>("doubleRound"));
                 SetActive(false);
                 MonoSingleton<TipsPage>.Inst.ShowTip("激活双倍奖励");
             });

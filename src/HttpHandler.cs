@@ -216,7 +216,7 @@ public class HttpHandler
             
             // Listeners are told once the static table has been stored, so they can read it right
             // away.
-            Messenger.Broadcast("MSG_ConfigLoaded");
+            Messenger.Broadcast(Constant.MSG_ConfigLoaded);
         });
     }
 

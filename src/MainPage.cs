@@ -86,10 +86,10 @@ public class MainPage : UIRoot<MainPage>
     protected override void Awake()
     {
         Messenger.AddListener(UpdateUIKey, UpdateUI);
-        Messenger.AddListener("MSG_DataInitOver", Init);
-        Messenger.AddListener("MSG_LoadUserAvatarComplete", SetPlayerAvatar);
-        Messenger.AddListener("MSG_UpdatePlayerLevel", () => { LevelHeadText = UserInfo.PlayerLevel.ToString(); });
-        Messenger<int>.AddListener("MSG_SetDoubleRound", SetDoubleRound);
+        Messenger.AddListener(Constant.MSG_DataInitOver, Init);
+        Messenger.AddListener(Constant.MSG_LoadUserAvatarComplete, SetPlayerAvatar);
+        Messenger.AddListener(Constant.MSG_UpdatePlayerLevel, () => { LevelHeadText = UserInfo.PlayerLevel.ToString(); });
+        Messenger<int>.AddListener(Constant.MSG_SetDoubleRound, SetDoubleRound);
         SignBtnActive = true;
     }
     #region Bining 2
@@ -182,15 +182,15 @@ public class MainPage : UIRoot<MainPage>
         // Init runs on the data-ready message; subscribing again on a second broadcast would add a
         // duplicate handler.
         this.AnswerBtnCollection.OnItemSelect += SelectAnswer;
-        Messenger.AddListener("MSG_StartLevel", StartLevel);
-        Messenger<long>.AddListener("MSG_SetDiamondUI", SetDiamond);
+        Messenger.AddListener(Constant.MSG_StartLevel, StartLevel);
+        Messenger<long>.AddListener(Constant.MSG_SetDiamondUI, SetDiamond);
         this.BloodNum = UserInfo.NowBlood;
         this.SetDiamond(UserInfo.DiamondCnt);
         this.StartLevel();
         GetOpportunity();
         CheckAddHpTimer(true);
         CheckHide();
-        Messenger<int>.Broadcast("MSG_LevelChanged", UserInfo.NowLevel);
+        Messenger<int>.Broadcast(Constant.MSG_LevelChanged, UserInfo.NowLevel);
         RenderTex.SetRender(true);
         if (RenderTex.ChangeRole(UserInfo.NowLevel, null))
         {
@@ -198,14 +198,14 @@ public class MainPage : UIRoot<MainPage>
         }
         UpdateUI();
         LevelHeadText = UserInfo.PlayerLevel.ToString();
-        Messenger.AddListener("MSG_UpdateDiamond", () => {
+        Messenger.AddListener(Constant.MSG_UpdateDiamond, () => {
             var str = GameMgr.Inst.CalcMoney();
             DiamondCount = str[0];
             MoneyCount = str[1];
         });
         // Bullet chat is on by default and kept in PlayerPrefs as 1 or 0, and is always off when
         // ConfigInfo.IsHide is set.
-        BulletChatActive = PlayerPrefs.GetInt("PlayerPrefs_BulletChatActive", 1) == 1 && !ConfigInfo.IsHide;
+        BulletChatActive = PlayerPrefs.GetInt(Constant.PlayerPrefs_BulletChatActive, 1) == 1 && !ConfigInfo.IsHide;
     }
     private void CheckHide()
     {
@@ -500,7 +500,7 @@ public class MainPage : UIRoot<MainPage>
                 UserInfo.DiamondCnt = json.GetValue("diamondTotal").ToObject<long>();
                 GameMgr.Inst.NextAddDiamond = json.GetValue("diamond").ToObject<int>();
                 var doubleRound = json.Value<int>("doubleRound");
-                Messenger<int>.Broadcast("MSG_SetDoubleRound", doubleRound);
+                Messenger<int>.Broadcast(Constant.MSG_SetDoubleRound, doubleRound);
                 GameMgr.Inst.PassLevel();
                 BottomCtrl.Inst.UpdateRedPoint();
                 if (ConfigInfo.IsHide)
@@ -556,11 +556,11 @@ public class MainPage : UIRoot<MainPage>
         BulletChatActive = !BulletChatActive;
         if (BulletChatActive)
         {
-            PlayerPrefs.SetInt("PlayerPrefs_BulletChatActive", 1);
+            PlayerPrefs.SetInt(Constant.PlayerPrefs_BulletChatActive, 1);
         }
         else
         {
-            PlayerPrefs.SetInt("PlayerPrefs_BulletChatActive", 0);
+            PlayerPrefs.SetInt(Constant.PlayerPrefs_BulletChatActive, 0);
         }
     }
 

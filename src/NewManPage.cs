@@ -123,7 +123,7 @@ public class NewManPage : UIRoot<NewManPage, int>
 				int arg = jObject["redDiamond"].ToObject<int>();
 				long arg2 = jObject["diamondTotal"].ToObject<long>();
 				MonoSingleton<DoubleRewardCtrl>.Inst.Show(2, arg);
-				Messenger<long>.Broadcast("MSG_SetDiamondUI", arg2);
+				Messenger<long>.Broadcast(Constant.MSG_SetDiamondUI, arg2);
 			});
 		}, out s);
 	    Debug.Log("Reward_Btn_Fun");

@@ -147,7 +147,7 @@ public class NextLevelPage : UIRoot<NextLevelPage, NextLevelPage.Data>
 		{
 			MonoSingleton<TipsPage>.Inst.ShowTip("回答正确，挑战下一关！");
 			HidenUI();
-			Messenger.Broadcast("MSG_StartLevel");
+			Messenger.Broadcast(Constant.MSG_StartLevel);
 		}
 		else
 		{
@@ -244,7 +244,7 @@ public class NextLevelPage : UIRoot<NextLevelPage, NextLevelPage.Data>
 	private void CalculationPlayerLevel()
 	{
 		UserInfo.PlayerLevel = Utils.CalculationPlayerLevel(UserInfo.NowLevel);
-		Messenger.Broadcast("MSG_UpdatePlayerLevel");
+		Messenger.Broadcast(Constant.MSG_UpdatePlayerLevel);
 	}
 
 	protected override void OnUIHiden()
@@ -300,14 +300,14 @@ public class NextLevelPage : UIRoot<NextLevelPage, NextLevelPage.Data>
 				{
 					MonoSingleton<TipsPage>.Inst.ShowTip("提前跳过广告，无双倍奖励");
 					HidenUI();
-					Messenger.Broadcast("MSG_StartLevel");
+					Messenger.Broadcast(Constant.MSG_StartLevel);
 				}
 			});
 		}
 		else
 		{
 			HidenUI();
-			Messenger.Broadcast("MSG_StartLevel");
+			Messenger.Broadcast(Constant.MSG_StartLevel);
 		}
 
 	}
@@ -336,14 +336,14 @@ public class NextLevelPage : UIRoot<NextLevelPage, NextLevelPage.Data>
 			long value = jObject.GetValue("diamondTotal").ToObject<long>();
 			long value2 = jObject.GetValue("diamond").ToObject<long>();
 			UserInfo.DiamondCnt = value;
-			Messenger<long>.Broadcast("MSG_SetDiamondUI", UserInfo.DiamondCnt);
+			Messenger<long>.Broadcast(Constant.MSG_SetDiamondUI, UserInfo.DiamondCnt);
 			if (isAd)
 			{
 				MonoSingleton<DoubleRewardCtrl>.Inst.Show(2, value2);
 			}
 		});
 		HidenUI();
-		Messenger.Broadcast("MSG_StartLevel");
+		Messenger.Broadcast(Constant.MSG_StartLevel);
 	}
 
     public static int AdNumber;

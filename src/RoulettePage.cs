@@ -243,7 +243,7 @@ public class RoulettePage : UIRoot<RoulettePage>
         base.OnUIShowBefor();
 
         //让背景音效停顿下
-        Messenger<bool>.Broadcast("MSG_SetFxActive", false);
+        Messenger<bool>.Broadcast(Constant.MSG_SetFxActive, false);
 
         Tip.SetActive(false);
         Getted.SetActive(false);
@@ -345,7 +345,7 @@ public class RoulettePage : UIRoot<RoulettePage>
         Progress.Value = (float)UserInfo.PhoneShard / (float)ConfigInfo.LotteryConfig.Need_Phone_Shard;
 
         //更新钻石的显示值
-        Messenger.Broadcast("MSG_UpdateDiamond");
+        Messenger.Broadcast(Constant.MSG_UpdateDiamond);
     }
 
     
@@ -355,7 +355,7 @@ public class RoulettePage : UIRoot<RoulettePage>
         base.OnUIHiden();
 
         //设置背景音效播放
-        Messenger<bool>.Broadcast("MSG_SetFxActive",true);
+        Messenger<bool>.Broadcast(Constant.MSG_SetFxActive,true);
     }
 
     //关闭结果页面

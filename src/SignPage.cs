@@ -110,7 +110,7 @@ public class SignPage : MonoBehaviourContext
     {
         gameObject.SetActive(false);
         ins = this;
-        Messenger.AddListener("MSG_DataInitOver", Init);
+        Messenger.AddListener(Constant.MSG_DataInitOver, Init);
        
     }
 
@@ -274,10 +274,10 @@ public class SignPage : MonoBehaviourContext
 
         UserInfo.SignDayNum = jToken.ToObject<JObject>().GetValue("signDay").ToObject<int>();
 
-        Messenger<long>.Broadcast("MSG_SetDiamondUI", NumDiamond);
+        Messenger<long>.Broadcast(Constant.MSG_SetDiamondUI, NumDiamond);
 
         gameObject.SetActive(false);
         
-        Messenger.Broadcast("MSG_Signed");
+        Messenger.Broadcast(Constant.MSG_Signed);
     }
 }

@@ -92,7 +92,7 @@ public abstract class UIBase : MonoBehaviourContext
 
 	public static void HidenAll()
 	{
-		Messenger.Broadcast("MSG_DisaleAllRootUI");
+		Messenger.Broadcast(Constant.MSG_DisaleAllRootUI);
 	}
 
 	private static List<UIBase> allUI;

@@ -48,7 +48,7 @@ public abstract class UIRoot<T, T1> : UIBase where T : UIBase
 		// Show is typed on T1; broadcasting the show key without an argument reaches no listener
 		// here.
 		Messenger<T1>.AddListener(UIRoot<T, T1>.ShowUIKey, new Messegers.Callback<T1>(this.ShowUI));
-		Messenger.AddListener("MSG_DisaleAllRootUI", new Messegers.Callback(this.HidenUI));
+		Messenger.AddListener(Constant.MSG_DisaleAllRootUI, new Messegers.Callback(this.HidenUI));
 		Messenger.AddListener(UIRoot<T, T1>.HidenUIKey, new Messegers.Callback(this.HidenUI));
 	}
 

@@ -50,7 +50,7 @@ public abstract class UIRoot<T> : UIBase where T : UIBase
 		// Listeners are added on every Awake and never removed here, so a recreated panel adds
 		// another subscription.
 		Messenger.AddListener(UIRoot<T>.ShowUIKey, new Messegers.Callback(this.ShowUI));
-		Messenger.AddListener("MSG_DisaleAllRootUI", new Messegers.Callback(this.HidenUI));
+		Messenger.AddListener(Constant.MSG_DisaleAllRootUI, new Messegers.Callback(this.HidenUI));
 		Messenger.AddListener(UIRoot<T>.HidenUIKey, new Messegers.Callback(this.HidenUI));
 	}
 

@@ -51,7 +51,7 @@ public class UI_Mession : UIRoot<UI_Mession>
         selects[1].SetAsFirstSibling();
         selects[1].GetComponent<Image>().sprite = SelectOrNotSelect[1];
 
-        Messenger<long>.AddListener("MSG_SetDiamondUI", (l) =>
+        Messenger<long>.AddListener(Constant.MSG_SetDiamondUI, (l) =>
         {
             AboutCashNumber.SetText(Utils.ToCNY(l));
         });
