@@ -83,17 +83,17 @@ public class CNYPage : UIRoot<CNYPage, CNYPage.Data>
         /// </summary>
         private void SetFlags()
         {
-            int temp = 0;
+            int flagIndex = 0;
             if (IsGetted)
             {
-                temp = 0;
+                flagIndex = 0;
             }
             else if (IsNewer)
             {
-                temp = 1;
+                flagIndex = 1;
             }
             FlagActive = IsNewer || IsGetted;
-            FlagImage = temp;
+            FlagImage = flagIndex;
         }
 
         private void BGSetter()

@@ -183,12 +183,12 @@ public static class ConfigInfo
     public static RedpocketConfig GetRedPocketCfg()
     {
         // A count of zero is treated as 1, so the first range applies before any ad red pocket.
-        int _Level = UserInfo.AdRedCount == 0 ? 1 : UserInfo.AdRedCount;
+        int adRedCount = UserInfo.AdRedCount == 0 ? 1 : UserInfo.AdRedCount;
         foreach (var item in RedpocketConfigs)
         {
             // Redpocket holds an inclusive [min, max] range, for example [1, 5] matches counts 1
             // to 5. If no range matches, the result is null.
-            if (item.Redpocket[1] >= _Level && item.Redpocket[0] <= _Level)
+            if (item.Redpocket[1] >= adRedCount && item.Redpocket[0] <= adRedCount)
             {
                 return item;
             }

@@ -78,9 +78,9 @@ public class DayMession : UIRoot<DayMession>
             //显示翻倍界面
             RewardJewelPage.DoubleCallBack = (number, doubleIs) =>
             {
-                HttpHandler.ReceiveDailyTask(index, doubleIs, (Newtonsoft.Json.Linq.JToken token2) =>
+                HttpHandler.ReceiveDailyTask(index, doubleIs, (Newtonsoft.Json.Linq.JToken token) =>
                 {
-                    long cnt = token2.ToObject<Newtonsoft.Json.Linq.JObject>().GetValue("diamondTotal").ToObject<long>();
+                    long cnt = token.ToObject<Newtonsoft.Json.Linq.JObject>().GetValue("diamondTotal").ToObject<long>();
                     Messenger<long>.Broadcast(Constant.MSG_SetDiamondUI, cnt);//可以领
                 });
             };
@@ -94,8 +94,8 @@ public class DayMession : UIRoot<DayMession>
 
 
             // Merges the claimed ids returned by the server without adding duplicates.
-            var ary = json.GetValue("taskIds").ToObject<List<int>>();
-            foreach (var item in ary)
+            var taskIds = json.GetValue("taskIds").ToObject<List<int>>();
+            foreach (var item in taskIds)
             {
                 if (!UserInfo.ReceivedTaskIds.Contains(item))
                 {

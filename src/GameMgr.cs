@@ -164,21 +164,21 @@ public class GameMgr : MonoSingleton<GameMgr>
             UserInfo.PhoneShard = jObject.GetValue("phoneShard").ToObject<int>();
             UserInfo.LastLotteryCount = jObject.GetValue("lastLotteryCount").ToObject<int>();
             UserInfo.LastLotteryDate = jObject.GetValue("lastLotteryDate").ToObject<DateTime>();
-            JArray jArray1 = jObject.GetValue("taskIds") as JArray;
-            if (jArray1 != null)
+            JArray taskIds = jObject.GetValue("taskIds") as JArray;
+            if (taskIds != null)
             {
                 // Ids are added with no clearing or duplicate check, so repeat logins add the same
                 // ids again.
-                foreach (JToken item in jArray1)
+                foreach (JToken item in taskIds)
                 {
                     UserInfo.ReceivedTaskIds.Add(item.ToObject<int>());
                 }
             }
           
-            JArray jArray2 = jObject.GetValue("receivedCashIds") as JArray;
-            if (jArray2 != null)
+            JArray receivedCashIds = jObject.GetValue("receivedCashIds") as JArray;
+            if (receivedCashIds != null)
             {
-                foreach (JToken item in jArray2)
+                foreach (JToken item in receivedCashIds)
                 {
                     UserInfo.ReceivedCashIds.Add(item.ToObject<int>());
                 }

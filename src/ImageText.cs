@@ -155,8 +155,8 @@ public class ImageText : MonoBehaviour
                     }
                     else
                     {
-                        int temp = Pool.Length - 1 - i;
-                        current.transform.localPosition = Offset - temp * Space - new Vector2(AddRange(each, i, Pool.Length - 2).x, 0f)
+                        int glyphsAfter = Pool.Length - 1 - i;
+                        current.transform.localPosition = Offset - glyphsAfter * Space - new Vector2(AddRange(each, i, Pool.Length - 2).x, 0f)
                             - new Vector2(each[Pool.Length - 1].x, 0f);
                     }
                 }
@@ -199,8 +199,8 @@ public class ImageText : MonoBehaviour
             // size is the height, and the width keeps the sprite's aspect: a 32x64 sprite at 20
             // becomes 10x20. Tex.sprite must be set before this call.
             SizeX = size;
-            float temp = (float)Tex.sprite.rect.width / (float)Tex.sprite.rect.height;
-            float sizeX = size * temp;
+            float aspect = (float)Tex.sprite.rect.width / (float)Tex.sprite.rect.height;
+            float sizeX = size * aspect;
             RectSize = new Vector2(sizeX, (float)size);
             RectTransform rect = Tex.GetComponent<RectTransform>();
             // Centre anchors with offsets of ±half size make the rect exactly RectSize; DrawText

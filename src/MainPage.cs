@@ -199,9 +199,9 @@ public class MainPage : UIRoot<MainPage>
         UpdateUI();
         LevelHeadText = UserInfo.PlayerLevel.ToString();
         Messenger.AddListener(Constant.MSG_UpdateDiamond, () => {
-            var str = GameMgr.Inst.CalcMoney();
-            DiamondCount = str[0];
-            MoneyCount = str[1];
+            var money = GameMgr.Inst.CalcMoney();
+            DiamondCount = money[0];
+            MoneyCount = money[1];
         });
         // Bullet chat is on by default and kept in PlayerPrefs as 1 or 0, and is always off when
         // ConfigInfo.IsHide is set.
@@ -367,9 +367,9 @@ public class MainPage : UIRoot<MainPage>
     {
         if(TotalDiamond != UserInfo.DiamondCnt)
             UserInfo.DiamondCnt = TotalDiamond;
-        var str = GameMgr.Inst.CalcMoney();
-        DiamondCount = str[0];
-        MoneyCount = str[1];
+        var money = GameMgr.Inst.CalcMoney();
+        DiamondCount = money[0];
+        MoneyCount = money[1];
     }
 
     #region 选择答案处理

@@ -120,10 +120,10 @@ public class NewManPage : UIRoot<NewManPage, int>
 				JObject jObject = token.ToObject<JObject>();
 				// Both keys must be present in the response or ToObject fails before the UI
 				// updates.
-				int arg = jObject["redDiamond"].ToObject<int>();
-				long arg2 = jObject["diamondTotal"].ToObject<long>();
-				MonoSingleton<DoubleRewardCtrl>.Inst.Show(2, arg);
-				Messenger<long>.Broadcast(Constant.MSG_SetDiamondUI, arg2);
+				int redDiamond = jObject["redDiamond"].ToObject<int>();
+				long diamondTotal = jObject["diamondTotal"].ToObject<long>();
+				MonoSingleton<DoubleRewardCtrl>.Inst.Show(2, redDiamond);
+				Messenger<long>.Broadcast(Constant.MSG_SetDiamondUI, diamondTotal);
 			});
 		}, out s);
 	    Debug.Log("Reward_Btn_Fun");

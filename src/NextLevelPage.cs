@@ -286,13 +286,13 @@ public class NextLevelPage : UIRoot<NextLevelPage, NextLevelPage.Data>
 			AdNumber = 0;
 			MonoSingleton<TipsPage>.Inst.ShowTip("广告正在加载中...");
 			string s;
-			MonoSingleton<NORDAVIA.ADMgr>.Inst.PlayFullScreenAd(out s, delegate(int i)
+			MonoSingleton<NORDAVIA.ADMgr>.Inst.PlayFullScreenAd(out s, delegate(int shownSeconds)
 			{
-				Debug.Log("看完全屏广告，关卡时间 " + i);
+				Debug.Log("看完全屏广告，关卡时间 " + shownSeconds);
 				fullcount++;
 				// Only a reported value above 20 earns the double reward; otherwise the level
 				// starts without it.
-				if (i > 20)
+				if (shownSeconds > 20)
 				{
 					DoubleRecive(true);
 				}
@@ -333,13 +333,13 @@ public class NextLevelPage : UIRoot<NextLevelPage, NextLevelPage.Data>
 		HttpHandler.LevelSync(true, UserInfo.NowLevel - 1, isDouble: true, delegate(JToken o)
 		{
 			JObject jObject = o.ToObject<JObject>();
-			long value = jObject.GetValue("diamondTotal").ToObject<long>();
-			long value2 = jObject.GetValue("diamond").ToObject<long>();
-			UserInfo.DiamondCnt = value;
+			long diamondTotal = jObject.GetValue("diamondTotal").ToObject<long>();
+			long diamond = jObject.GetValue("diamond").ToObject<long>();
+			UserInfo.DiamondCnt = diamondTotal;
 			Messenger<long>.Broadcast(Constant.MSG_SetDiamondUI, UserInfo.DiamondCnt);
 			if (isAd)
 			{
-				MonoSingleton<DoubleRewardCtrl>.Inst.Show(2, value2);
+				MonoSingleton<DoubleRewardCtrl>.Inst.Show(2, diamond);
 			}
 		});
 		HidenUI();

@@ -71,13 +71,13 @@ public class RenderTex : MonoBehaviour
 
             if (NeedInstantiate != null)
             {
-                var temp = Instantiate(NeedInstantiate);
-                temp.transform.SetParent(RoleParent);
-                temp.transform.localScale = Vector3.one;
-                temp.transform.localPosition = Vector3.zero;
-                temp.SetActive(true);
+                var role = Instantiate(NeedInstantiate);
+                role.transform.SetParent(RoleParent);
+                role.transform.localScale = Vector3.one;
+                role.transform.localPosition = Vector3.zero;
+                role.SetActive(true);
                 
-                var camerasize = temp.GetComponent<Data_CameraSize>();
+                var camerasize = role.GetComponent<Data_CameraSize>();
                 if (camerasize != null)
                 {
                     targetCamera.orthographicSize = camerasize.CemareSize;
@@ -91,7 +91,7 @@ public class RenderTex : MonoBehaviour
                 if(CurrRole != null)
                     Destroy(CurrRole);
 
-                CurrRole = temp;
+                CurrRole = role;
 
                 if (End!=null)
                 {

@@ -20,7 +20,7 @@ public class ScratchImageCtrl : MonoBehaviour {
         int haveRandCount = Random.Range(0,3);
         List<Sprite> sprites = new List<Sprite>();
 
-        List<int> countNum = new List<int>();
+        List<int> usedIndexes = new List<int>();
         for (int i = 0; i < 6; i++)
         {
             if(i < haveRandCount)
@@ -35,10 +35,10 @@ public class ScratchImageCtrl : MonoBehaviour {
                 {
                     curRand = Random.Range(0, NotRewardSprite.Length);
                 }
-                while (int.Parse( NotRewardSprite[curRand].name) - 19 == rewardId || countNum.Contains(curRand));
+                while (int.Parse( NotRewardSprite[curRand].name) - 19 == rewardId || usedIndexes.Contains(curRand));
 
                 k = curRand;
-                countNum.Add(curRand);
+                usedIndexes.Add(curRand);
                 sprites.Add(NotRewardSprite[k]);
             }
 

@@ -73,9 +73,9 @@ public abstract class UIBase : MonoBehaviourContext
 			}
 			if (i == UIBase.AllUI.Count - 1)
 			{
-				int siblingIndex2 = UIBase.AllUI[i].transform.GetSiblingIndex() + 1;
-				this.OriginIndex = siblingIndex2;
-				base.transform.SetSiblingIndex(siblingIndex2);
+				int siblingIndex = UIBase.AllUI[i].transform.GetSiblingIndex() + 1;
+				this.OriginIndex = siblingIndex;
+				base.transform.SetSiblingIndex(siblingIndex);
 				UIBase.AllUI.Add(this);
 				return;
 			}

@@ -36,10 +36,10 @@ public partial class VesselRefresh : MonoBehaviour {
 
         public T GetComponent<T>(string key) where T : Component {
             if (Pairs.ContainsKey(key)) {
-                T tag = Pairs[key].GetComponent<T>();
-                if(tag == null)
+                T component = Pairs[key].GetComponent<T>();
+                if(component == null)
                     Debug.LogError(Name + " 中不存在 " + typeof(T));
-                return tag;
+                return component;
             } else {
                 Debug.LogError(Name + " 中不存在 key:" + key);
                 return null;
@@ -77,10 +77,10 @@ public partial class VesselRefresh : MonoBehaviour {
             bool isActive = tra.gameObject.activeSelf;
             if(!isActive)
                 tra.gameObject.SetActive(true);
-            VesselRefresh[] veslist = tra.GetComponents<VesselRefresh>();
-            if (veslist != null && veslist.Length != 0) {
-                for (int i = 0; i < veslist.Length; i++) {
-                    vesList.Add(veslist[i]);
+            VesselRefresh[] components = tra.GetComponents<VesselRefresh>();
+            if (components != null && components.Length != 0) {
+                for (int i = 0; i < components.Length; i++) {
+                    vesList.Add(components[i]);
                 }
             }
 
