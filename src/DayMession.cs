@@ -145,7 +145,7 @@ public class DayMession : UIRoot<DayMession>
                 }
                 else
                 {
-                    item.RewardCnt = Utils.ToCNY(long.Parse(list[i].Reward.ToString())) + "元";
+                    item.RewardCnt = Utils.ToCNY(list[i].Reward) + "元";
                 }
 
 
@@ -191,7 +191,7 @@ public class DayMession : UIRoot<DayMession>
                 item.TextProces = string.Format("{0}/{1}", leve, list[i].Goal);
                 item.ProgressMax = list[i].Goal;
                 item.Progress = leve;
-                item.RewardCnt = Utils.ToCNY(long.Parse(list[i].Reward.ToString())) + "元";
+                item.RewardCnt = Utils.ToCNY(list[i].Reward) + "元";
                 item.ClickCallBack = OnClickReward;
 
                 if (UserInfo.ReceivedTaskIds.Contains(list[i].Id))

@@ -55,9 +55,7 @@ public class GameMgr : MonoSingleton<GameMgr>
     protected  void Start() {
         if (PlayerPrefs.GetInt("FirstOpen",0)==0)
         {
-            MonoSingleton<AgreementPage>.Inst.ShowPage(new Action(() => {
-                LoadGame();
-            }));
+            MonoSingleton<AgreementPage>.Inst.ShowPage(LoadGame);
         }
         else
         {

@@ -385,11 +385,6 @@ public class HttpHandler
     public static void RequestWinList(Action<JToken> callBack)
     {
         string url = "/game/getWinList";
-        // This dictionary is built but a GET sends no fields.
-        var field = new Dictionary<string, string>()
-        {
-            
-        };
         GetRequest(url, callBack);
     }
     /// <summary>

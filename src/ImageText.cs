@@ -199,9 +199,9 @@ public class ImageText : MonoBehaviour
             // size is the height, and the width keeps the sprite's aspect: a 32x64 sprite at 20
             // becomes 10x20. Tex.sprite must be set before this call.
             SizeX = size;
-            float aspect = (float)Tex.sprite.rect.width / (float)Tex.sprite.rect.height;
+            float aspect = Tex.sprite.rect.width / Tex.sprite.rect.height;
             float sizeX = size * aspect;
-            RectSize = new Vector2(sizeX, (float)size);
+            RectSize = new Vector2(sizeX, size);
             RectTransform rect = Tex.GetComponent<RectTransform>();
             // Centre anchors with offsets of ±half size make the rect exactly RectSize; DrawText
             // sets the position afterwards.

@@ -388,8 +388,7 @@ public class MainPage : UIRoot<MainPage>
         isAllowEnterUerInfo = 2;
         RightBottomActive = false;
         ClearSelect();
-        var curItem = item as AnswerBtnItem;
-        LastSelect = curItem;
+        LastSelect = item as AnswerBtnItem;
         SetLevelOrCountDownAcitve(3); //结束答题
         if (UserInfo.NowLevel == 1)
         {

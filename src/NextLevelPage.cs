@@ -128,11 +128,9 @@ public class NextLevelPage : UIRoot<NextLevelPage, NextLevelPage.Data>
 	/// </summary>
 	public void UpdateUI()
 	{
-		List<TaskConfig>.Enumerator enumerator = ConfigInfo.TaskConfigs.GetEnumerator();
-		while (enumerator.MoveNext())
+		foreach (TaskConfig task in ConfigInfo.TaskConfigs)
 		{
-			TaskConfig current = enumerator.Current;
-			if (current.Goal < UserInfo.NowLevel && !UserInfo.ReceivedTaskIds.Contains(current.Id))
+			if (task.Goal < UserInfo.NowLevel && !UserInfo.ReceivedTaskIds.Contains(task.Id))
 			{
 				return;
 			}
@@ -174,8 +172,7 @@ public class NextLevelPage : UIRoot<NextLevelPage, NextLevelPage.Data>
 			}, delegate(float time)
 			{
 				// Both values are truncated, so with Duration 5 and 1.4s elapsed this shows 4.
-				int num = (int)Duration - (int)time;
-			    CountDown = num.ToString();
+				CountDown = ((int)Duration - (int)time).ToString();
 			});
 		    GoldText = "+" + Utils.ToCNY(data.Number) + "元";
 			if (UserInfo.DoubleRound > 0)

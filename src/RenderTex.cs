@@ -122,7 +122,7 @@ public class RenderTex : MonoBehaviour
     {
         if (CurrLevel != level)
         {
-            var needAdd = (FigureConfig) null;
+            FigureConfig needAdd = null;
             // Assumes FigureConfigs ascend by Level; picks the last config whose Level is below
             // the given level, and NewRoleNextLevel becomes the following config's Level.
             for (var i = 0; i < ConfigInfo.FigureConfigs.Count; i++)

@@ -32,7 +32,7 @@ public class RewardJewelPage : UIRoot<RewardJewelPage, int>
 		this.number = param;
 		if (string.IsNullOrEmpty(RewardJewelPage.Contetnt))
 		{
-			this.GetNumberText.SetText(Utils.ToCNY((long)param));
+			this.GetNumberText.SetText(Utils.ToCNY(param));
 		}
 		else
 		{
@@ -78,13 +78,7 @@ public class RewardJewelPage : UIRoot<RewardJewelPage, int>
 		string s;
 		MonoSingleton<NORDAVIA.ADMgr>.Inst.PlayRewardAd(delegate
 		{
-			// Copied to a local before the null check so the callback cannot be swapped out
-			// between check and call.
-			RewardJewelPage.CallBackDelegate doubleCallBack = RewardJewelPage.DoubleCallBack;
-			if (doubleCallBack != null)
-			{
-				doubleCallBack(this.number, true);
-			}
+			RewardJewelPage.DoubleCallBack?.Invoke(this.number, true);
 			// Text is read before HidenUI clears it, so the display kind matches the text shown.
 			if (string.IsNullOrEmpty(RewardJewelPage.Contetnt))
 			{

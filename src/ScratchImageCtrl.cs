@@ -29,7 +29,6 @@ public class ScratchImageCtrl : MonoBehaviour {
             }
             else
             {
-                int k = 0;
                 int curRand;
                 do
                 {
@@ -37,9 +36,8 @@ public class ScratchImageCtrl : MonoBehaviour {
                 }
                 while (int.Parse( NotRewardSprite[curRand].name) - 19 == rewardId || usedIndexes.Contains(curRand));
 
-                k = curRand;
                 usedIndexes.Add(curRand);
-                sprites.Add(NotRewardSprite[k]);
+                sprites.Add(NotRewardSprite[curRand]);
             }
 
 

@@ -130,7 +130,7 @@ public class SignPage : MonoBehaviourContext
 
         Debug.Log(" ---> " + lsCache);
 
-        if (lsCache.ToString() != "0")
+        if (lsCache != "0")
             last = Convert.ToDateTime(lsCache);
 
         if (last.Date == UserInfo.ServerTime.Date)

@@ -47,9 +47,9 @@ public abstract class UIRoot<T, T1> : UIBase where T : UIBase
 		this.SetDepth();
 		// Show is typed on T1; broadcasting the show key without an argument reaches no listener
 		// here.
-		Messenger<T1>.AddListener(UIRoot<T, T1>.ShowUIKey, new Messegers.Callback<T1>(this.ShowUI));
-		Messenger.AddListener(Constant.MSG_DisaleAllRootUI, new Messegers.Callback(this.HidenUI));
-		Messenger.AddListener(UIRoot<T, T1>.HidenUIKey, new Messegers.Callback(this.HidenUI));
+		Messenger<T1>.AddListener(UIRoot<T, T1>.ShowUIKey, this.ShowUI);
+		Messenger.AddListener(Constant.MSG_DisaleAllRootUI, this.HidenUI);
+		Messenger.AddListener(UIRoot<T, T1>.HidenUIKey, this.HidenUI);
 	}
 
 	protected virtual void ShowUI(T1 param)

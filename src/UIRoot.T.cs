@@ -49,9 +49,9 @@ public abstract class UIRoot<T> : UIBase where T : UIBase
 		this.SetDepth();
 		// Listeners are added on every Awake and never removed here, so a recreated panel adds
 		// another subscription.
-		Messenger.AddListener(UIRoot<T>.ShowUIKey, new Messegers.Callback(this.ShowUI));
-		Messenger.AddListener(Constant.MSG_DisaleAllRootUI, new Messegers.Callback(this.HidenUI));
-		Messenger.AddListener(UIRoot<T>.HidenUIKey, new Messegers.Callback(this.HidenUI));
+		Messenger.AddListener(UIRoot<T>.ShowUIKey, this.ShowUI);
+		Messenger.AddListener(Constant.MSG_DisaleAllRootUI, this.HidenUI);
+		Messenger.AddListener(UIRoot<T>.HidenUIKey, this.HidenUI);
 	}
 
 	protected virtual void ShowUI()
