@@ -192,9 +192,8 @@ namespace Tween
 
         private void ToTweenerEnd()
         {
-            // This check runs before the named ones, so whichever TweenerType member is zero plays
-            // forward once and then finishes.
-            if (runer == default(TweenerType))
+            // Forward plays forward once and then finishes.
+            if (runer == TweenerType.Forward)
             {
                 if (timer != null)
                 {
